@@ -1,5 +1,49 @@
+using System.Collections.Generic;
+using System.Text;
+
+//拼图模块数据模板
 public partial class JigaswModelueTemplate
 {
+    public string key;
+    public int MapIndex;
+    public int Tier;
+    public string JigaswName;
+    public float LineOne;
+    public float LineTwo;
+    public float LineThree;
+    public string MapRect;
+    public string MapConfigName;
+    public string WinTexture;
+    public string LoseTexture;
+
+    public string GameStartManage;
+    public string GameOverManage;
+
+    /// <summary>
+    /// Matches entries whose key, with a trailing colon, starts with the given parts joined by
+    /// colons. Keys "3" and "3:1" both match Lis(3), but "31" does not. With no arguments every
+    /// entry is returned.
+    /// </summary>
+    public static List<JigaswModelueTemplate> Lis(params object[] keys)
+    {
+        Dic();
+        string key = string.Empty;
+        foreach (var i in keys)
+        {
+            key += i.ToString() + ":";
+        }
+        List<JigaswModelueTemplate> temp = new List<JigaswModelueTemplate>();
+        foreach (var i in msData)
+        {
+            // The appended colon stops a partial part from matching a longer number.
+            if ((i.Key.ToString() + ":").StartsWith(key))
+            {
+                temp.Add(i.Value);
+            }
+        }
+        return temp;
+    }
+
 	#region 初始化数据
 	/// <summary>
 	/// Builds the stage table on first call and returns the same shared dictionary on every call;
@@ -5110,4 +5154,32 @@ public partial class JigaswModelueTemplate
 		return msData;
 	}
 	#endregion
+
+    /// <summary>
+    /// Joins all keys with ":" in order, so ("a", 2) looks up "a:2". An empty keys array throws on
+    /// keys[0], and a null key throws on ToString.
+    /// </summary>
+    public static JigaswModelueTemplate Tem(params object[] keys) {
+        // The table must be filled before lookup.
+        Dic();
+        StringBuilder sb = new StringBuilder(keys[0].ToString());
+        if (keys.Length > 1) {
+            for (int i = 1;i < keys.Length;i++) {
+                sb.Append(":").Append(keys[i].ToString());
+            }
+        }
+
+        JigaswModelueTemplate ret;
+        if (msData.TryGetValue(sb.ToString(), out ret)) {
+            return ret;
+        }
+
+        // A missing key returns null.
+        return null;
+    }
+
+    //模板对象集合
+    protected static Dictionary<string, JigaswModelueTemplate> msData = new Dictionary<string, JigaswModelueTemplate>();
+    //是否初始化过
+    protected static bool msIsInit = false;
 }

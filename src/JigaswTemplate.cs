@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using QSerializable = System.SerializableAttribute;
 using QPunAttribute = System.Diagnostics.ConditionalAttribute;
 using DG.Tweening;
-using UnityEngine.Networking;
 
 public class JigaswTemplate
 {

@@ -1,0 +1,93 @@
+// Stand-in for the engine's Application, Time, Debug, Input, Random and SystemLanguage. The data
+// folder (persistentDataPath) is the setting PERSISTENT_DATA_PATH; time is a fixed step of 1/60 s.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static event Action<bool> focusChanged;
+
+        public static bool isFocused { get; internal set; } = true;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                {
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "drawgame");
+                }
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        internal static void RaiseFocusChanged(bool focus)
+        {
+            if (focusChanged != null)
+            {
+                focusChanged(focus);
+            }
+        }
+    }
+
+    public static class Time
+    {
+        public static float deltaTime
+        {
+            get { return 1f / 60f; }
+        }
+
+        public static float time { get; internal set; }
+
+        public static int frameCount { get; internal set; }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.WriteLine(exception);
+        }
+    }
+
+    public static class Input
+    {
+        public static bool multiTouchEnabled { get; set; } = true;
+    }
+
+    public static class Random
+    {
+        static System.Random sRandom = new System.Random();
+
+        /// <summary>An int from min up to, not including, max (min when max is not above it).</summary>
+        public static int Range(int min, int max)
+        {
+            return max <= min ? min : sRandom.Next(min, max);
+        }
+
+        public static float Range(float min, float max)
+        {
+            return min + (float)sRandom.NextDouble() * (max - min);
+        }
+    }
+
+    public enum SystemLanguage
+    {
+        Chinese,
+        English,
+    }
+}
