@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A new launch in this process: the game and the stand-ins loaded afresh, with their own statics,
+/// on a new data folder.
+/// </summary>
+sealed class FreshGame : AssemblyLoadContext
+{
+    public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "drawgame-test-" + Guid.NewGuid().ToString("N"));
+
+    public FreshGame() : base(true)
+    {
+        Directory.CreateDirectory(DataFolder);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataFolder);
+    }
+
+    protected override Assembly Load(AssemblyName assemblyName)
+    {
+        return assemblyName.Name == "Game" || assemblyName.Name == "Stubs"
+            ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, assemblyName.Name + ".dll"))
+            : null;
+    }
+
+    /// <summary>Calls a static method of the game's or the engine's, as "Type.Method".</summary>
+    public object Call(string typeAndMethod, params object[] args)
+    {
+        int dot = typeAndMethod.LastIndexOf('.');
+        string typeName = typeAndMethod.Substring(0, dot);
+        Type type = LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName)
+            ?? LoadFromAssemblyName(new AssemblyName("Stubs")).GetType(typeName);
+        MethodInfo method = type.GetMethod(typeAndMethod.Substring(dot + 1), args.Select(a => a.GetType()).ToArray());
+        return method.Invoke(null, args);
+    }
+}
