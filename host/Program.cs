@@ -32,8 +32,10 @@ public static class Program
                 EnginePlayer.Run(float.Parse(argument, CultureInfo.InvariantCulture));
                 break;
             case "click":
-                EnginePlayer.Press(argument);
-                EnginePlayer.Release(argument);
+                if (EnginePlayer.Press(argument))
+                {
+                    EnginePlayer.Release(argument);
+                }
                 break;
             case "press":
                 EnginePlayer.Press(argument);
@@ -44,9 +46,11 @@ public static class Program
             case "hold":
                 int cut = argument.LastIndexOf(' ');
                 string target = argument.Substring(0, Math.Max(cut, 0));
-                EnginePlayer.Press(target);
-                EnginePlayer.Run(float.Parse(argument.Substring(cut + 1), CultureInfo.InvariantCulture));
-                EnginePlayer.Release(target);
+                if (EnginePlayer.Press(target))
+                {
+                    EnginePlayer.Run(float.Parse(argument.Substring(cut + 1), CultureInfo.InvariantCulture));
+                    EnginePlayer.Release(target);
+                }
                 break;
             case "background":
                 EnginePlayer.Focus(false);

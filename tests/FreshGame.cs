@@ -12,7 +12,7 @@ using System.Runtime.Loader;
 /// </summary>
 sealed class FreshGame : AssemblyLoadContext
 {
-    public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "drawgame-test-" + Guid.NewGuid().ToString("N"));
+    public readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "data", Guid.NewGuid().ToString("N"));
 
     public FreshGame() : base(true)
     {

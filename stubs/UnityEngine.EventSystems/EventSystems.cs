@@ -4,8 +4,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public GameObject pointerPress { get; set; }
-
-        public Vector2 position { get; set; }
     }
 
     public interface IEventSystemHandler

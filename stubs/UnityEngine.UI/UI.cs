@@ -15,8 +15,6 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
 
         public bool blocksRaycasts { get; set; } = true;
-
-        public bool interactable { get; set; } = true;
     }
 }
 
@@ -31,11 +29,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             mListeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            mListeners.Remove(call);
         }
 
         public void RemoveAllListeners()

@@ -78,11 +78,6 @@ namespace UnityEngine
         {
             return max <= min ? min : sRandom.Next(min, max);
         }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)sRandom.NextDouble() * (max - min);
-        }
     }
 
     public enum SystemLanguage

@@ -1,7 +1,5 @@
 // Stand-in for the engine's Component and Behaviour: what hangs on a GameObject; a Behaviour can be
 // switched off with `enabled`.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -24,35 +22,9 @@ namespace UnityEngine
             set { mGameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return mGameObject.tag; }
-            set { mGameObject.tag = value; }
-        }
-
         public T GetComponent<T>()
         {
             return mGameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return mGameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return mGameObject.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return mGameObject.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return mGameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
         public void SendMessage(string methodName, object value = null)

@@ -321,7 +321,7 @@ namespace UnityEngine
                 coroutine.Done = true;
                 return;
             }
-            if (Time.frameCount < coroutine.ResumeFrame || Time.time < coroutine.ResumeTime || (coroutine.WaitFor != null && !coroutine.WaitFor.Done))
+            if (Time.frameCount < coroutine.ResumeFrame || (coroutine.WaitFor != null && !coroutine.WaitFor.Done))
             {
                 return;
             }
@@ -333,21 +333,18 @@ namespace UnityEngine
             object current = coroutine.Routine.Current;
             coroutine.ResumeFrame = Time.frameCount + 1;
             coroutine.WaitFor = current as Coroutine ?? (current is IEnumerator ? coroutine.Owner.StartCoroutine((IEnumerator)current) : null);
-            if (current is WaitForSeconds)
-            {
-                coroutine.ResumeTime = Time.time + ((WaitForSeconds)current).mSeconds;
-            }
         }
 
         #endregion
 
         #region input
 
-        /// <summary>The pointer goes down on the active object of that name.</summary>
-        public static void Press(string objectName)
+        /// <summary>The pointer goes down on the active object of that name; false when none takes it.</summary>
+        public static bool Press(string objectName)
         {
             sPressed = Pointed(objectName);
             Send<IPointerDownHandler>(sPressed, (h, e) => h.OnPointerDown(e));
+            return sPressed != null;
         }
 
         /// <summary>The pointer comes up on that object: a click when it went down there.</summary>
@@ -388,7 +385,7 @@ namespace UnityEngine
             {
                 return;
             }
-            PointerEventData eventData = new PointerEventData { pointerPress = target, position = target.transform.position };
+            PointerEventData eventData = new PointerEventData { pointerPress = target };
             foreach (Component component in target.mComponents.ToArray())
             {
                 if (component is T && !(component is Behaviour && !((Behaviour)component).isActiveAndEnabled))

@@ -34,15 +34,6 @@ namespace UnityEngine
             get { return (Transform)mComponents[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
-
         public bool activeSelf
         {
             get { return mActiveSelf; }
@@ -109,39 +100,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component component in mComponents)
-            {
-                if (component is T && !component.mDestroyed)
-                {
-                    found.Add((T)(object)component);
-                }
-            }
-            return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] found = GetComponentsInChildren<T>(includeInactive);
-            return found.Length > 0 ? found[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            if (includeInactive || activeInHierarchy)
-            {
-                found.AddRange(GetComponents<T>());
-                foreach (Transform child in transform.mChildren.ToArray())
-                {
-                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-                }
-            }
-            return found.ToArray();
         }
 
         public void SendMessage(string methodName, object value = null)

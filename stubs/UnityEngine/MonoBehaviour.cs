@@ -36,11 +36,6 @@ namespace UnityEngine
             return EnginePlayer.sInvokes.Exists(i => i.Owner == this && i.Method == methodName);
         }
 
-        public bool IsInvoking()
-        {
-            return EnginePlayer.sInvokes.Exists(i => i.Owner == this);
-        }
-
         public void CancelInvoke()
         {
             EnginePlayer.sInvokes.RemoveAll(i => i.Owner == this);
@@ -58,39 +53,14 @@ namespace UnityEngine
             EnginePlayer.Step(coroutine);
             return coroutine;
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine.Done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            EnginePlayer.sCoroutines.ForEach(c => c.Done |= c.Owner == this);
-        }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour Owner;
         internal IEnumerator Routine;
         internal bool Done;
         internal int ResumeFrame;
-        internal float ResumeTime;
         internal Coroutine WaitFor;
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float mSeconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            mSeconds = seconds;
-        }
     }
 }

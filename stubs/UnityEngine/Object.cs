@@ -74,18 +74,5 @@ namespace UnityEngine
             return (T)EnginePlayer.Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)EnginePlayer.Clone(original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        {
-            T copy = (T)EnginePlayer.Clone(original, parent);
-            GameObject go = copy as GameObject ?? ((Component)(Object)copy).gameObject;
-            go.transform.position = position;
-            go.transform.rotation = rotation;
-            return copy;
-        }
     }
 }

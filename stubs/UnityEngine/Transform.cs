@@ -1,12 +1,10 @@
 // Stand-in for the engine's Transform and RectTransform: the hierarchy and the local placement. Every
-// transform is a RectTransform; anchoredPosition is the local position's x and y. Rotation is kept
-// but does not move children.
-using System.Collections;
+// transform is a RectTransform; anchoredPosition is the local position's x and y.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
@@ -14,8 +12,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
 
         public Vector3 localScale { get; set; } = Vector3.one;
-
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
 
         public Transform parent
         {
@@ -28,11 +24,6 @@ namespace UnityEngine
             get { return mParent == null ? this : mParent.root; }
         }
 
-        public int childCount
-        {
-            get { return mChildren.Count; }
-        }
-
         public Vector3 lossyScale
         {
             get { return mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale); }
@@ -42,24 +33,6 @@ namespace UnityEngine
         {
             get { return mParent == null ? localPosition : mParent.position + Vector3.Scale(mParent.lossyScale, localPosition); }
             set { localPosition = mParent == null ? value : Vector3.Unscale(value - mParent.position, mParent.lossyScale); }
-        }
-
-        public Quaternion rotation
-        {
-            get { return localRotation; }
-            set { localRotation = value; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return localEulerAngles; }
-            set { localEulerAngles = value; }
         }
 
         public void SetParent(Transform newParent)
@@ -94,60 +67,12 @@ namespace UnityEngine
             EnginePlayer.AwakeTree(gameObject);
         }
 
-        public Transform GetChild(int index)
-        {
-            return mChildren[index];
-        }
-
-        /// <summary>Finds a child by name, or by a path of names joined with '/'.</summary>
-        public Transform Find(string n)
-        {
-            Transform at = this;
-            foreach (string part in n.Split('/'))
-            {
-                at = at.mChildren.Find(child => child.name == part);
-                if (at == null)
-                {
-                    return null;
-                }
-            }
-            return at;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return mParent == null ? EnginePlayer.sRoots.IndexOf(this) : mParent.mChildren.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            List<Transform> siblings = mParent == null ? EnginePlayer.sRoots : mParent.mChildren;
-            siblings.Remove(this);
-            siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return mChildren.ToArray().GetEnumerator();
-        }
-
         internal override Component CloneFor(GameObject owner)
         {
             Transform copy = new RectTransform();
             copy.mGameObject = owner;
             copy.localPosition = localPosition;
             copy.localScale = localScale;
-            copy.localRotation = localRotation;
             return copy;
         }
     }
@@ -155,12 +80,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -174,18 +93,10 @@ namespace UnityEngine
             set { localPosition = value; }
         }
 
-        public Rect rect
-        {
-            get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
-        }
-
         internal override Component CloneFor(GameObject owner)
         {
             RectTransform copy = (RectTransform)base.CloneFor(owner);
             copy.sizeDelta = sizeDelta;
-            copy.anchorMin = anchorMin;
-            copy.anchorMax = anchorMax;
-            copy.pivot = pivot;
             return copy;
         }
     }
