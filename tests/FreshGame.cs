@@ -12,12 +12,14 @@ using System.Runtime.Loader;
 /// </summary>
 sealed class FreshGame : AssemblyLoadContext
 {
-    public readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "data", Guid.NewGuid().ToString("N"));
-
     public FreshGame() : base(true)
     {
-        Directory.CreateDirectory(DataFolder);
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataFolder);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", NewDataFolder());
+    }
+
+    public static string NewDataFolder()
+    {
+        return Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "data", Guid.NewGuid().ToString("N"))).FullName;
     }
 
     protected override Assembly Load(AssemblyName assemblyName)

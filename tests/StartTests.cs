@@ -34,7 +34,7 @@ public class StartTests
     [Fact]
     public void BootsCountsTheLoginOnceADayAndKeepsWhatItSaved()
     {
-        string dataFolder = new FreshGame().DataFolder;
+        string dataFolder = FreshGame.NewDataFolder();
 
         string first = Launch(dataFolder, "wait 1\nbackground\nforeground\nscreen\n");
         Assert.Contains("MT.TriggerAppStartEvent()", first);
