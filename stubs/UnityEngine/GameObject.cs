@@ -12,10 +12,6 @@ namespace UnityEngine
         internal bool mKeepOnLoad;
         internal bool mIsAsset;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -32,11 +28,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return (Transform)mComponents[0]; }
-        }
-
-        public bool activeSelf
-        {
-            get { return mActiveSelf; }
         }
 
         public bool activeInHierarchy
