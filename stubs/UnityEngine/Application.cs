@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         public static event Action<bool> focusChanged;
 
-        public static bool isFocused { get; internal set; } = true;
-
         public static string persistentDataPath
         {
             get

@@ -399,7 +399,6 @@ namespace UnityEngine
         /// <summary>The player loses or gets back the focus (goes into the background or comes back).</summary>
         public static void Focus(bool focus)
         {
-            Application.isFocused = focus;
             ToEveryBehaviour("OnApplicationFocus", focus);
             Application.RaiseFocusChanged(focus);
             EndOfFrame();

@@ -16,11 +16,6 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(GameObject));
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             string key = systemTypeInstance.Name + ":" + path;
@@ -50,7 +45,7 @@ namespace UnityEngine
             }
             if (type == typeof(Texture) || type == typeof(Texture2D))
             {
-                return new Texture2D(2, 2) { name = assetName };
+                return new Texture2D { name = assetName };
             }
             Object blank = (Object)Activator.CreateInstance(type);
             blank.name = assetName;
@@ -70,18 +65,10 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-
-        public int height { get; protected set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class Sprite : Object

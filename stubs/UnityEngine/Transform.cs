@@ -82,12 +82,6 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
-        }
-
         internal override Component CloneFor(GameObject owner)
         {
             RectTransform copy = (RectTransform)base.CloneFor(owner);
