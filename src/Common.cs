@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// 公共方法
 /// </summary>
@@ -5,4 +7,58 @@ public class Common
 {
     //最近一次展示插屏广告的位置，用于广告事件统计
     public static int slastShowChartBoostLocation = 0;
+
+    /// <summary>
+    /// 是否开启音效
+    /// </summary>
+    public static bool IsHaveSoundEffect
+    {
+        get
+        {
+            return PlayerPrefs.GetInt("Common-IsHaveSoundEffect", 1) == 1;
+        }
+        set
+        {
+            PlayerPrefs.SetInt("Common-IsHaveSoundEffect", value ? 1 : 0);
+            PlayerPrefs.Save();
+        }
+    }
+
+    /// <summary>
+    /// 多语言文本
+    /// </summary>
+    public static string GetString(string key)
+    {
+        return StringsTemplate.Tem(key).text;
+    }
+
+    public static bool IsAdsRemoved()
+    {
+        return WJUtils.IsAdsRemoved();
+    }
+
+    /// <summary>
+    /// 截屏：相机画面读入一张贴图
+    /// </summary>
+    public static Texture2D Snapshoot(Camera camera, int width, int height)
+    {
+        Texture2D texture = new Texture2D(width, height);
+        camera.Render();
+        texture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+        return texture;
+    }
+
+    /// <summary>
+    /// 商品价格（isInteger 时只取整数部分）
+    /// </summary>
+    public static string GetProductNumericPriceByIapId(string iapId, bool isInteger)
+    {
+        string price = WJUtils.GetProductPrice(iapId);
+        return isInteger && price.Contains(".") ? price.Substring(0, price.IndexOf('.')) : price;
+    }
+
+    public static string GetProductCurrencyCodeByIapId(string iapId)
+    {
+        return WJUtils.GetProductCurrencyCode(iapId);
+    }
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
-using UnityEngine.Networking;
 using DG.Tweening;
 using System.IO;
 using System;

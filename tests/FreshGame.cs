@@ -34,9 +34,14 @@ sealed class FreshGame : AssemblyLoadContext
     {
         int dot = typeAndMethod.LastIndexOf('.');
         string typeName = typeAndMethod.Substring(0, dot);
-        Type type = LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName)
-            ?? LoadFromAssemblyName(new AssemblyName("Stubs")).GetType(typeName);
-        MethodInfo method = type.GetMethod(typeAndMethod.Substring(dot + 1), args.Select(a => a.GetType()).ToArray());
+        MethodInfo method = Type(typeName).GetMethod(typeAndMethod.Substring(dot + 1), args.Select(a => a.GetType()).ToArray());
         return method.Invoke(null, args);
+    }
+
+    /// <summary>A type of the game's or the engine's, by its full name.</summary>
+    public Type Type(string typeName)
+    {
+        return LoadFromAssemblyName(new AssemblyName("Game")).GetType(typeName)
+            ?? LoadFromAssemblyName(new AssemblyName("Stubs")).GetType(typeName);
     }
 }

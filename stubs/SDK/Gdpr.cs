@@ -23,6 +23,17 @@ public static class Gdpr
         return PlayerPrefs.HasKey("Gdpr-Type");
     }
 
+    public static bool IsEu()
+    {
+        return true;
+    }
+
+    public static void ChangeToThis(int type, Action onClose, Action<int, string> onChange)
+    {
+        SdkLog.Call("Gdpr.ChangeToThis", type);
+        Record(type, onClose, onChange);
+    }
+
     public static void ShowOnAppLaunch(Action onClose, Action<int, string> onChange)
     {
         SdkLog.Call("Gdpr.ShowOnAppLaunch");

@@ -1,5 +1,7 @@
-// Stand-in for the maker's SDK: AppsFlyerEventHelper (attribution), SettingReader (the SDK's settings)
-// and CrossPromoView (cross promotion, never ready here). Each prints what it was asked to do.
+// Stand-in for the maker's SDK: AppsFlyerEventHelper (attribution), SettingReader (the SDK's settings),
+// CrossPromoView (cross promotion, never ready here, so Show returns false), TopGdprTips (the consent
+// banner), NCUtils (share) and WJSound2D (sound; the background music mute is kept across launches).
+// Each prints what it was asked to do.
 using UnityEngine;
 
 public static class AppsFlyerEventHelper
@@ -35,5 +37,43 @@ public class CrossPromoView
     {
         SdkLog.Call("CrossPromoView.Init");
         _instance = new CrossPromoView();
+    }
+
+    public bool Show(float x, float y, float width, float height, float rotation)
+    {
+        SdkLog.Call("CrossPromoView.Show", x, y, width, height, rotation);
+        return false;
+    }
+
+    public void Hide()
+    {
+        SdkLog.Call("CrossPromoView.Hide");
+    }
+}
+
+public static class TopGdprTips
+{
+    public static bool isshow;
+}
+
+public static class NCUtils
+{
+    public static void ShareMore(string text, string url, string imagePath)
+    {
+        SdkLog.Call("NCUtils.ShareMore", text, url, imagePath);
+    }
+}
+
+public static class WJSound2D
+{
+    public static bool MuteBackground
+    {
+        get { return PlayerPrefs.GetInt("WJ-MuteBackground", 0) == 1; }
+        set
+        {
+            SdkLog.Call("WJSound2D.MuteBackground", value);
+            PlayerPrefs.SetInt("WJ-MuteBackground", value ? 1 : 0);
+            PlayerPrefs.Save();
+        }
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for the maker's SDK: WJUtils, the native bridge. Each call prints what it was asked to do.
 // The consent dialog event is raised once, on the first frame of a launch with no stored choice.
+// The finders make a missing child under the object they search, prefabs being blank. The store
+// answers unpaid: a purchase fails, a restore finds nothing and no product data is loaded.
 using System;
 using UnityEngine;
 
@@ -64,5 +66,74 @@ public static class WJUtils
     public static void SetTorvilorNativeAndroidVersion(int version)
     {
         SdkLog.Call("WJUtils.SetTorvilorNativeAndroidVersion", version);
+    }
+
+    public static GameObject FindGameObjectByNameInAllChildren(GameObject parent, string name)
+    {
+        GameObject found = FindInChildren(parent.transform, name);
+        if (found == null)
+        {
+            found = new GameObject(name);
+            found.transform.SetParent(parent.transform, false);
+        }
+        return found;
+    }
+
+    static GameObject FindInChildren(Transform parent, string name)
+    {
+        foreach (Transform child in parent.mChildren)
+        {
+            GameObject found = child.name == name ? child.gameObject : FindInChildren(child, name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    public static T FindComponent<T>(GameObject parent, string name) where T : Component
+    {
+        return FindGameObjectByNameInAllChildren(parent, name).GetComponent<T>();
+    }
+
+    public static bool IsAdsRemoved()
+    {
+        return PlayerPrefs.GetInt("WJ-AdsRemoved", 0) == 1;
+    }
+
+    public static void SetAdsRemoved(bool removed)
+    {
+        SdkLog.Call("WJUtils.SetAdsRemoved", removed);
+        PlayerPrefs.SetInt("WJ-AdsRemoved", removed ? 1 : 0);
+    }
+
+    public static void HideAds()
+    {
+        SdkLog.Call("WJUtils.HideAds");
+    }
+
+    public static void InAppPurchase(int tag, string iapId, Action<int, string> callback)
+    {
+        SdkLog.Call("WJUtils.InAppPurchase", tag, iapId);
+        if (OnIapFail != null)
+        {
+            OnIapFail(iapId);
+        }
+    }
+
+    public static void InAppRestore(int tag, Action<int, string> callback)
+    {
+        SdkLog.Call("WJUtils.InAppRestore", tag);
+    }
+
+    public static string GetProductPrice(string iapId)
+    {
+        return string.Empty;
+    }
+
+    public static string GetProductCurrencyCode(string iapId)
+    {
+        return string.Empty;
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the engine's Application, Time, Debug, Input, Random and SystemLanguage. The data
-// folder (persistentDataPath) is the setting PERSISTENT_DATA_PATH; time is a fixed step of 1/60 s.
+// Stand-in for the engine's Application, Time, Debug, Input, Random, Mathf, Screen, Social and
+// SystemLanguage. The data folder (persistentDataPath) is the setting PERSISTENT_DATA_PATH; time is a
+// fixed step of 1/60 s; the screen is a phone's, 750 x 1334; no key is ever down.
 using System;
 using System.IO;
 
@@ -21,6 +22,11 @@ namespace UnityEngine
                 Directory.CreateDirectory(path);
                 return path;
             }
+        }
+
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("Application.OpenURL(" + url + ")");
         }
 
         internal static void RaiseFocusChanged(bool focus)
@@ -65,6 +71,11 @@ namespace UnityEngine
     public static class Input
     {
         public static bool multiTouchEnabled { get; set; } = true;
+
+        public static bool GetKeyDown(string name)
+        {
+            return false;
+        }
     }
 
     public static class Random
@@ -75,6 +86,35 @@ namespace UnityEngine
         public static int Range(int min, int max)
         {
             return max <= min ? min : sRandom.Next(min, max);
+        }
+    }
+
+    public static class Mathf
+    {
+        public static float Abs(float f)
+        {
+            return Math.Abs(f);
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width
+        {
+            get { return 750; }
+        }
+
+        public static int height
+        {
+            get { return 1334; }
+        }
+    }
+
+    public static class Social
+    {
+        public static void ShowLeaderboardUI()
+        {
+            Console.WriteLine("Social.ShowLeaderboardUI()");
         }
     }
 

@@ -34,6 +34,10 @@ namespace UnityEngine
         {
             component.mGameObject = owner;
             owner.mComponents.Add(component);
+            if (component is Canvas)
+            {
+                ((RectTransform)owner.transform).sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height);
+            }
             if (component is Behaviour)
             {
                 sBehaviours.Add((Behaviour)component);

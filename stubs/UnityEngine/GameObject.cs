@@ -30,6 +30,11 @@ namespace UnityEngine
             get { return (Transform)mComponents[0]; }
         }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public bool activeInHierarchy
         {
             get

@@ -1,4 +1,4 @@
-// Stand-in for the engine's vectors, Vector2 and Vector3.
+// Stand-in for the engine's values: Vector2, Vector3 and Rect.
 namespace UnityEngine
 {
     public struct Vector2
@@ -43,5 +43,21 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+    }
+
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
     }
 }

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// 本地化贴图
+/// </summary>
+public class Common_Locality
+{
+    public static Texture GetOtherTexture(string name)
+    {
+        return Resources.Load<Texture>("Texture/Other/" + name);
+    }
+}

@@ -1,0 +1,79 @@
+using System.Text;
+using System.Collections.Generic;
+
+/// <summary>
+/// The game's texts by key; keys given to UGUIAtlas.GetSprite or Common_Locality hold asset names.
+/// </summary>
+public class StringsTemplate
+{
+	public string key;
+	public string text;
+
+	public static List<StringsTemplate> Lis(params object[] keys)
+	{
+		Dic();
+		string _key = string.Empty;
+		foreach (var key in keys)
+		{
+			_key += key.ToString() + ":";
+		}
+
+		List<StringsTemplate> _list = new List<StringsTemplate>();
+		foreach (var _tem in msData)
+		{
+			if ((_tem.Key.ToString() + ":").StartsWith(_key))
+			{
+				_list.Add(_tem.Value);
+			}
+		}
+
+		return _list;
+	}
+
+	public static Dictionary<string, StringsTemplate> Dic()
+	{
+		if (!msIsInit)
+		{
+			msIsInit = true;
+			StringsTemplate _tem;
+			_tem = new StringsTemplate();
+			_tem.key = "@1018";
+			_tem.text = "Can you draw the perfect line? Try it!";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1057";
+			_tem.text = "Btn_NoAds";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1059";
+			_tem.text = "PerfectLine";
+			msData.Add(_tem.key, _tem);
+		}
+
+		return msData;
+	}
+
+	public static StringsTemplate Tem(params object[] keys)
+	{
+		Dic();
+		StringBuilder _key = new StringBuilder(keys[0].ToString());
+		if (keys.Length > 1)
+		{
+			for (int i = 1; i < keys.Length; i++)
+			{
+				_key.Append(":").Append(keys[i].ToString());
+			}
+		}
+
+		StringsTemplate temItem;
+		if (msData.TryGetValue(_key.ToString(), out temItem))
+		{
+			return temItem;
+		}
+
+		return null;
+	}
+
+	protected static Dictionary<string, StringsTemplate> msData = new Dictionary<string, StringsTemplate>();
+	protected static bool msIsInit = false;
+}
