@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// 公共方法
@@ -60,5 +61,46 @@ public class Common
     public static string GetProductCurrencyCodeByIapId(string iapId)
     {
         return WJUtils.GetProductCurrencyCode(iapId);
+    }
+
+    /// <summary>
+    /// 播放音效（音效开启时）
+    /// </summary>
+    public static void PlaySoundEffect(string name)
+    {
+        if (IsHaveSoundEffect)
+        {
+            WJSound2D.Play(name);
+        }
+    }
+
+    /// <summary>
+    /// 把 key 对应的文本（可带格式参数）填入 root 下名为 child 的 Text
+    /// </summary>
+    public static void SetString(GameObject root, string child, string key, params object[] args)
+    {
+        WJUtils.FindComponent<Text>(root, child).text = string.Format(GetString(key), args);
+    }
+
+    /// <summary>
+    /// 截屏：读取屏幕左下角 (x, y) 起 width x height 的区域
+    /// </summary>
+    public static Texture2D Snapshoot(int width, int height, int x = 0, int y = 0)
+    {
+        Texture2D texture = new Texture2D(width, height);
+        texture.ReadPixels(new Rect(x, y, width, height), 0, 0);
+        return texture;
+    }
+
+    /// <summary>
+    /// 展示插屏广告，并记录展示位置用于广告事件统计
+    /// </summary>
+    public static void ShowChartBoost(bool isShow, bool isLevelEnd = false, int location = 0)
+    {
+        if (isShow)
+        {
+            slastShowChartBoostLocation = location;
+            WJUtils.ShowInterstitial();
+        }
     }
 }

@@ -9,4 +9,9 @@ public class Common_Locality
     {
         return Resources.Load<Texture>("Texture/Other/" + name);
     }
+
+    public static Texture GetJigaswTexture(string name)
+    {
+        return Resources.Load<Texture>("Texture/Jigasw/" + name);
+    }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Drives one picture: a new piece panel opens for each key in ModuleMapKey, pieces won are

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using DG.Tweening;
-using MovementEffects;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -34,5 +34,14 @@ public class MapClassPanel : EffectWidget
         }
         Btn_Endless.interactable = GameArchives.IsOpenEndless == 1;
         Btn_Jigsaw.interactable = GameArchives.IsOpenJigsaw == 1;
+        Btn_Jigsaw.onClick.AddListener(OnClickJigsaw);
+    }
+
+    private void OnClickJigsaw()
+    {
+        PanelManager.Create<JigaswListPanel>("JigaswListPanel", GameObject.Find("Canvas"), (panel) =>
+        {
+            panel.FromType = 1;
+        });
     }
 }

@@ -48,6 +48,30 @@ public class StringsTemplate
 			_tem.key = "@1059";
 			_tem.text = "PerfectLine";
 			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1071";
+			_tem.text = "Level ";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1073";
+			_tem.text = "So close! Can you finish this picture?";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1079";
+			_tem.text = "Result_Low";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@Jigasw_3";
+			_tem.text = "All 3 pieces placed";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@Jigasw_4";
+			_tem.text = "All 4 pieces placed";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@Jigasw_5";
+			_tem.text = "All 5 pieces placed";
+			msData.Add(_tem.key, _tem);
 		}
 
 		return msData;

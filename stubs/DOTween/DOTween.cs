@@ -1,6 +1,6 @@
 // Stand-in for the tween library DOTween. Each frame moves every running tween by Time.deltaTime
-// (after its delay) with its ease, then runs OnComplete once at the end. A tween whose id is a
-// destroyed engine object stops without completing, as DOTween's safe mode does.
+// (after its delay) with its ease, then runs OnComplete once at the end. A tween whose id or target
+// is a destroyed engine object stops without completing, as DOTween's safe mode does.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,6 +23,7 @@ namespace DG.Tweening
     public class Tween
     {
         internal object mId;
+        internal UnityEngine.Object mTarget;
         internal float mDelay;
         internal float mDuration;
         internal float mElapsed;
@@ -34,7 +35,7 @@ namespace DG.Tweening
         /// <summary>Moves the tween on by a frame; true once it is over.</summary>
         internal bool Step(float deltaTime)
         {
-            if (mId is UnityEngine.Object && (UnityEngine.Object)mId == null)
+            if ((mId is UnityEngine.Object && (UnityEngine.Object)mId == null) || (!ReferenceEquals(mTarget, null) && mTarget == null))
             {
                 return true;
             }
@@ -132,9 +133,32 @@ namespace DG.Tweening
             return tween;
         }
 
+        internal static Tweener To(Transform target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+        {
+            Tweener tween = To(() => 0, t => { }, 1, duration);
+            tween.mTarget = target;
+            Vector3 start = new Vector3();
+            tween.mBegin = () => start = getter();
+            tween.mApply = t => setter(start + Vector3.Scale(endValue - start, new Vector3(t, t, t)));
+            return tween;
+        }
+
         public static int Kill(object targetOrId)
         {
             return sTweens.RemoveAll(t => Equals(t.mId, targetOrId));
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            return DOTween.To(target, () => target.localScale, v => target.localScale = v, endValue, duration);
+        }
+
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
+        {
+            return DOTween.To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         }
     }
 }

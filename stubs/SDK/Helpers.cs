@@ -76,4 +76,9 @@ public static class WJSound2D
             PlayerPrefs.Save();
         }
     }
+
+    public static void Play(string name)
+    {
+        SdkLog.Call("WJSound2D.Play", name);
+    }
 }

@@ -1,8 +1,10 @@
 // Stand-in for the maker's SDK: WJUtils, the native bridge. Each call prints what it was asked to do.
 // The consent dialog event is raised once, on the first frame of a launch with no stored choice.
-// The finders make a missing child under the object they search, prefabs being blank. The store
+// Ads are always ready: showing one raises its start event at once and its stop or close event on
+// the next frame; a rewarded video unlocks its key. The finders make a missing child under the object they search, prefabs being blank. The store
 // answers unpaid: a purchase fails, a restore finds nothing and no product data is loaded.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class WJUtils
@@ -16,6 +18,8 @@ public static class WJUtils
     public static event Action<string> OnIapFail;
 
     static string sLastRewardVideoLockKey = string.Empty;
+    static readonly HashSet<string> sUnlocked = new HashSet<string>();
+    static readonly List<Action> sNextFrame = new List<Action>();
 
     /// <summary>Runs the SDK's part of each frame.</summary>
     class Runner : MonoBehaviour
@@ -25,6 +29,16 @@ public static class WJUtils
             if (!Gdpr.HasChoice() && OnShowGDPRDialog != null)
             {
                 OnShowGDPRDialog();
+            }
+        }
+
+        void Update()
+        {
+            Action[] due = sNextFrame.ToArray();
+            sNextFrame.Clear();
+            foreach (Action action in due)
+            {
+                action();
             }
         }
     }
@@ -135,5 +149,54 @@ public static class WJUtils
     public static string GetProductCurrencyCode(string iapId)
     {
         return string.Empty;
+    }
+
+    public static bool IsInterstitialReady()
+    {
+        return true;
+    }
+
+    public static void ShowInterstitial()
+    {
+        SdkLog.Call("WJUtils.ShowInterstitial");
+        if (onInterstitialStart != null)
+        {
+            onInterstitialStart();
+        }
+        sNextFrame.Add(() =>
+        {
+            if (onInterstitialStop != null)
+            {
+                onInterstitialStop();
+            }
+        });
+    }
+
+    public static bool IsGetFreeRewardVideoReady(bool showTips, string lockKey)
+    {
+        return true;
+    }
+
+    public static void PlayGetFreeRewardVideo(string lockKey, bool showTips = false)
+    {
+        SdkLog.Call("WJUtils.PlayGetFreeRewardVideo", lockKey);
+        sLastRewardVideoLockKey = lockKey;
+        if (OnGetFreeRewardVideoStart != null)
+        {
+            OnGetFreeRewardVideoStart(lockKey, 1);
+        }
+        sNextFrame.Add(() =>
+        {
+            sUnlocked.Add(lockKey);
+            if (OnGetFreeRewardVideoClose != null)
+            {
+                OnGetFreeRewardVideoClose(lockKey, 1);
+            }
+        });
+    }
+
+    public static bool IsGetFreeUnlocked(string lockKey)
+    {
+        return sUnlocked.Contains(lockKey);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the engine's UI: Canvas, CanvasGroup, Text, Image, RawImage and Button, with the
-// UnityEvent a button raises. What they show is printed by the text screen.
+// Stand-in for the engine's UI: Canvas, CanvasRenderer (alpha), CanvasGroup, Text, Image, RawImage
+// and Button, with the UnityEvent a button raises. What they show is printed by the text screen.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -8,6 +8,21 @@ namespace UnityEngine
 {
     public class Canvas : Behaviour
     {
+    }
+
+    public class CanvasRenderer : Component
+    {
+        float mAlpha = 1f;
+
+        public float GetAlpha()
+        {
+            return mAlpha;
+        }
+
+        public void SetAlpha(float alpha)
+        {
+            mAlpha = alpha;
+        }
     }
 
     public class CanvasGroup : Behaviour
@@ -50,6 +65,10 @@ namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
     {
+        public CanvasRenderer canvasRenderer
+        {
+            get { return gameObject.GetComponent<CanvasRenderer>(); }
+        }
     }
 
     public class Text : Graphic
@@ -60,6 +79,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
+
+        public float fillAmount { get; set; } = 1f;
     }
 
     public class RawImage : Graphic
