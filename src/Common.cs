@@ -103,4 +103,38 @@ public class Common
             WJUtils.ShowInterstitial();
         }
     }
+
+    /// <summary>
+    /// 停止音效（音效开启时）
+    /// </summary>
+    public static void StopSoundEffect(string name)
+    {
+        if (IsHaveSoundEffect)
+        {
+            WJSound2D.Stop(name);
+        }
+    }
+
+    /// <summary>
+    /// 实例化 Resources 下的预制体，放在 parent 下，以预制体命名
+    /// </summary>
+    public static GameObject InstantiateDump(string path, GameObject parent)
+    {
+        GameObject go = (GameObject)Object.Instantiate(Resources.Load(path, typeof(GameObject)), parent.transform);
+        go.name = path.Substring(path.LastIndexOf('/') + 1);
+        return go;
+    }
+
+    /// <summary>
+    /// 首次评分：只弹出一次商店评分页
+    /// </summary>
+    public static void ShowFirstTimeRate()
+    {
+        if (PlayerPrefs.GetInt("Common-FirstTimeRate", 0) == 0)
+        {
+            PlayerPrefs.SetInt("Common-FirstTimeRate", 1);
+            PlayerPrefs.Save();
+            Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.drawgame");
+        }
+    }
 }

@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 public class Common_Locality
 {
+    public static Texture GetTexture(string name)
+    {
+        return Resources.Load<Texture>("Texture/Map/" + name);
+    }
+
     public static Texture GetOtherTexture(string name)
     {
         return Resources.Load<Texture>("Texture/Other/" + name);

@@ -809,7 +809,7 @@ public class MapBuilder : EffectWidget
         mGuidePanel = PanelManager.Create<GuidePanel>("GuidePanel", GameObject.Find("Canvas"), (render) =>
         {
             render.mMapTemplate = MapTemplate.Tem("1001");
-        }, PanelManager.CloseType.MoveIn, 0.6f, Ease.InOutSine, (render) =>
+        }, PanelManager.CloseType.FadeIn, 0.6f, Ease.InOutSine, (render) =>
         {
             render.Procedure_A();
         });

@@ -34,7 +34,13 @@ public class MapClassPanel : EffectWidget
         }
         Btn_Endless.interactable = GameArchives.IsOpenEndless == 1;
         Btn_Jigsaw.interactable = GameArchives.IsOpenJigsaw == 1;
+        Btn_Classic.onClick.AddListener(OnClickClassic);
         Btn_Jigsaw.onClick.AddListener(OnClickJigsaw);
+    }
+
+    private void OnClickClassic()
+    {
+        PanelManager.Create<GeneralClassifyPanel>("GeneralClassifyPanel", GameObject.Find("Canvas"), null);
     }
 
     private void OnClickJigsaw()

@@ -25,15 +25,17 @@ public class PanelManager
     public static EffectWidget OtherPanel;
 
     private static List<EffectWidget> msPanels = new List<EffectWidget>();
+    private static List<EffectWidget> msClosing = new List<EffectWidget>();
 
     /// <summary>
     /// Loads the scene. Scenes are not shipped, so what the game scene holds is made here: its Canvas,
-    /// then the home panel.
+    /// the top tips banner, then the home panel.
     /// </summary>
     public static void LoadScene(string sceneName)
     {
         SceneManager.LoadScene(sceneName);
-        new GameObject("Canvas", typeof(Canvas));
+        GameObject canvas = new GameObject("Canvas", typeof(Canvas));
+        Common.InstantiateDump("UI/Prefab/TopTipsPanel", canvas).AddComponent<TopTipsPanel>();
         Create<GameHome>("GameHome", GameObject.Find("Canvas"), null, CloseType.FadeIn);
     }
 
@@ -89,6 +91,7 @@ public class PanelManager
     public static void ClosePanel(EffectWidget panel, CloseType type, float duration, Ease ease = Ease.InOutSine)
     {
         msPanels.Remove(panel);
+        msClosing.Add(panel);
         if (type == CloseType.MoveOutAndDestroy)
         {
             panel.MoveOutAndDestroy(duration, ease);
@@ -100,16 +103,14 @@ public class PanelManager
     }
 
     /// <summary>
-    /// 即将被关闭的界面（除常驻界面外已打开的界面）不再响应输入
+    /// 正在关闭的界面不再响应输入
     /// </summary>
     public static void ClosePanelBlocksRaycasts()
     {
-        foreach (EffectWidget panel in msPanels)
+        msClosing.RemoveAll(p => p == null);
+        foreach (EffectWidget panel in msClosing)
         {
-            if (panel != null && panel != OtherPanel)
-            {
-                panel.GetComponent<CanvasGroup>().blocksRaycasts = false;
-            }
+            panel.GetComponent<CanvasGroup>().blocksRaycasts = false;
         }
     }
 }

@@ -33,7 +33,7 @@ public class HomeTests
         string afterClick = output.Substring(output.IndexOf("> click gdpr"));
         Assert.Contains("MT.Track(gdpr, 1)", afterClick);
         Assert.InRange(afterClick.IndexOf("CrossPromoView.Hide()"), 0, afterClick.IndexOf("MT.Track(showCross, 1, 1)"));
-        Assert.Contains("Canvas\n  GameHome\n", afterClick);
+        Assert.Contains("Canvas\n  TopTipsPanel\n  GameHome\n", afterClick);
         Assert.Equal(1, HostRun.SavedInts(dataFolder).GetProperty("Gdpr-Type").GetInt32());
     }
 

@@ -58,7 +58,7 @@ public class JigsawTests
         string dataFolder = JigsawFolder();
         string output = HostRun.Launch(dataFolder, ToTheList + "click jigsaw_1\nwait 1\n" + WinPiece + "click btn_back\nwait 1\nscreen\n");
 
-        Assert.Contains("Canvas\n  JigaswListPanel\n", LastScreen(output));
+        Assert.Contains("Canvas\n  TopTipsPanel\n  JigaswListPanel\n", LastScreen(output));
         Assert.Contains("jigsaw_1 texture:j_01 \"1/3\" [button]", LastScreen(output));
         Assert.Equal(1, HostRun.SavedInts(dataFolder).GetProperty("GA_Jigasw_101001").GetInt32());
     }
@@ -69,7 +69,7 @@ public class JigsawTests
         string output = HostRun.Launch(JigsawFolder(",\"GA_Jigasw_101001\":3"), ToTheList + "click jigsaw_1\nwait 1\nscreen\n");
 
         string over = LastScreen(output);
-        Assert.Contains("Canvas\n  JigsawOver\n", over);
+        Assert.Contains("Canvas\n  TopTipsPanel\n  JigsawOver\n", over);
         Assert.Contains("111003 texture:Jigasw_Win_1_3", over);
         Assert.Contains("plan \"All 3 pieces placed\"", over);
     }

@@ -36,7 +36,7 @@ public class PanelTests
 
         Open(game, "EffectWidget", "Kept", null, "CreateOtherPanel");
         Open(game, "EffectWidget", "Next", "MoveIn");
-        Assert.Equal("Canvas\n  Kept\n  Next\n", game.Call("UnityEngine.EnginePlayer.Screen"));
+        Assert.Equal("Canvas\n  TopTipsPanel\n  Kept\n  Next\n", game.Call("UnityEngine.EnginePlayer.Screen"));
     }
 
     [Theory]

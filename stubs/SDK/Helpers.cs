@@ -1,4 +1,4 @@
-// Stand-in for the maker's SDK: AppsFlyerEventHelper (attribution), SettingReader (the SDK's settings),
+// Stand-in for the maker's SDK: AppsFlyerEventHelper and FacebookEventHelper (attribution), SettingReader (the SDK's settings),
 // CrossPromoView (cross promotion, never ready here, so Show returns false), TopGdprTips (the consent
 // banner), NCUtils (share) and WJSound2D (sound; the background music mute is kept across launches).
 // Each prints what it was asked to do.
@@ -9,6 +9,14 @@ public static class AppsFlyerEventHelper
     public static void stopTracking()
     {
         SdkLog.Call("AppsFlyerEventHelper.stopTracking");
+    }
+}
+
+public static class FacebookEventHelper
+{
+    public static void LogCustomEvent(string eventName, params object[] args)
+    {
+        SdkLog.Call("FacebookEventHelper.LogCustomEvent", eventName, string.Join(", ", args));
     }
 }
 
@@ -42,6 +50,11 @@ public class CrossPromoView
     public bool Show(float x, float y, float width, float height, float rotation)
     {
         SdkLog.Call("CrossPromoView.Show", x, y, width, height, rotation);
+        return false;
+    }
+
+    public bool IsReady()
+    {
         return false;
     }
 
@@ -80,5 +93,10 @@ public static class WJSound2D
     public static void Play(string name)
     {
         SdkLog.Call("WJSound2D.Play", name);
+    }
+
+    public static void Stop(string name)
+    {
+        SdkLog.Call("WJSound2D.Stop", name);
     }
 }

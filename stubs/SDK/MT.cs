@@ -10,6 +10,17 @@ public static class MT
         Cooldown,
     }
 
+    public enum ADS_ACTION
+    {
+        show = 3,
+        click = 4,
+    }
+
+    public enum ADS_LOC
+    {
+        Lev_WINCrownPlus = 9,
+    }
+
     static int sLevel;
 
     public static int Level
@@ -40,6 +51,11 @@ public static class MT
     public static void TrackADS(int action, int location, ADS_FAILED failed)
     {
         SdkLog.Call("MT.TrackADS", action, location, failed);
+    }
+
+    public static void TrackADS(ADS_ACTION action, ADS_LOC location, ADS_FAILED failed)
+    {
+        TrackADS((int)action, (int)location, failed);
     }
 
     public static void TrackJigaswADS(int action, int location, string jigsaw, ADS_FAILED failed)

@@ -106,6 +106,24 @@ public static class WJUtils
         return null;
     }
 
+    public static GameObject FindGameObjectByName(GameObject parent, string name)
+    {
+        return FindGameObjectByNameInAllChildren(parent, name);
+    }
+
+    /// <summary>Instantiates the prefab at that Resources path under the parent.</summary>
+    public static GameObject InstantiatePrefab(string path, GameObject parent)
+    {
+        GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(path, typeof(GameObject)), parent.transform);
+        go.name = path.Substring(path.LastIndexOf('/') + 1);
+        return go;
+    }
+
+    public static void RegisterNotification()
+    {
+        SdkLog.Call("WJUtils.RegisterNotification");
+    }
+
     public static T FindComponent<T>(GameObject parent, string name) where T : Component
     {
         return FindGameObjectByNameInAllChildren(parent, name).GetComponent<T>();

@@ -1,5 +1,6 @@
-// Stand-in for the engine's UI: Canvas, CanvasRenderer (alpha), CanvasGroup, Text, Image, RawImage
-// and Button, with the UnityEvent a button raises. What they show is printed by the text screen.
+// Stand-in for the engine's UI: Canvas, CanvasRenderer (alpha), CanvasGroup, Text, Image, RawImage,
+// Button, the vertical layout and the raycaster, with the UnityEvent a button raises. What they show
+// is printed by the text screen; a graphic's cross fade moves its alpha once a frame.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -69,6 +70,38 @@ namespace UnityEngine.UI
         {
             get { return gameObject.GetComponent<CanvasRenderer>(); }
         }
+
+        float mFadeTo;
+        float mFadeSpeed;
+
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+        {
+            mFadeTo = alpha;
+            mFadeSpeed = duration <= 0 ? float.MaxValue : System.Math.Abs(alpha - canvasRenderer.GetAlpha()) / duration;
+            if (duration <= 0)
+            {
+                canvasRenderer.SetAlpha(alpha);
+            }
+        }
+
+        internal override void EngineUpdate()
+        {
+            float alpha = canvasRenderer.GetAlpha();
+            if (mFadeSpeed > 0 && alpha != mFadeTo)
+            {
+                float step = mFadeSpeed * Time.deltaTime;
+                canvasRenderer.SetAlpha(System.Math.Abs(mFadeTo - alpha) <= step ? mFadeTo : alpha + System.Math.Sign(mFadeTo - alpha) * step);
+            }
+        }
+    }
+
+    public class VerticalLayoutGroup : Behaviour
+    {
+    }
+
+    public class GraphicRaycaster : Behaviour
+    {
+        public bool ignoreReversedGraphics { get; set; } = true;
     }
 
     public class Text : Graphic

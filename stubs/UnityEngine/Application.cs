@@ -1,6 +1,7 @@
 // Stand-in for the engine's Application, Time, Debug, Input, Random, Mathf, Screen, Social and
 // SystemLanguage. The data folder (persistentDataPath) is the setting PERSISTENT_DATA_PATH; time is a
-// fixed step of 1/60 s; the screen is a phone's, 750 x 1334; no key is ever down.
+// fixed step of 1/60 s; the screen is a phone's, 750 x 1334; no key is ever down; the network is
+// reached through a local network; debug lines are drawn only in the editor, so here not at all.
 using System;
 using System.IO;
 
@@ -24,6 +25,11 @@ namespace UnityEngine
             }
         }
 
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
         public static void OpenURL(string url)
         {
             Console.WriteLine("Application.OpenURL(" + url + ")");
@@ -36,6 +42,13 @@ namespace UnityEngine
                 focusChanged(focus);
             }
         }
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork,
     }
 
     public static class Time
@@ -60,6 +73,10 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.WriteLine(message);
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color)
+        {
         }
 
         public static void LogException(Exception exception)

@@ -1,5 +1,6 @@
 // Stand-in for the engine's GameObject: a named node of the scene holding components. Its transform
 // is always a RectTransform. Prefabs loaded from Resources are assets: outside the scene, never run.
+// Find looks breadth-first among active objects; a name with "/" is a path of children.
 using System;
 using System.Collections.Generic;
 
@@ -108,6 +109,13 @@ namespace UnityEngine
         /// </summary>
         public static GameObject Find(string name)
         {
+            int slash = name.LastIndexOf('/');
+            if (slash > 0)
+            {
+                GameObject parent = Find(name.Substring(0, slash));
+                Transform child = parent == null ? null : parent.transform.mChildren.Find(c => c.name == name.Substring(slash + 1) && c.gameObject.activeInHierarchy);
+                return child == null ? null : child.gameObject;
+            }
             Queue<Transform> open = new Queue<Transform>(EnginePlayer.sRoots);
             while (open.Count > 0)
             {

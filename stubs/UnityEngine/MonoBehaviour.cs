@@ -53,6 +53,12 @@ namespace UnityEngine
             EnginePlayer.Step(coroutine);
             return coroutine;
         }
+
+        /// <summary>Stops the coroutines started by that method's name; every coroutine here is
+        /// started from its IEnumerator, so none stops.</summary>
+        public void StopCoroutine(string methodName)
+        {
+        }
     }
 
     public sealed class Coroutine

@@ -13,6 +13,20 @@ namespace UnityEngine
 
         public Vector3 localScale { get; set; } = Vector3.one;
 
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+        public Quaternion rotation
+        {
+            get { return mParent == null ? localRotation : mParent.rotation * localRotation; }
+            set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return localRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
+
         public Transform parent
         {
             get { return mParent; }
@@ -31,13 +45,14 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return mParent == null ? localPosition : mParent.position + Vector3.Scale(mParent.lossyScale, localPosition); }
-            set { localPosition = mParent == null ? value : Vector3.Unscale(value - mParent.position, mParent.lossyScale); }
+            get { return mParent == null ? localPosition : mParent.position + mParent.rotation * Vector3.Scale(mParent.lossyScale, localPosition); }
+            set { localPosition = mParent == null ? value : Vector3.Unscale(Quaternion.Inverse(mParent.rotation) * (value - mParent.position), mParent.lossyScale); }
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             Vector3 world = position;
+            Quaternion worldRotation = rotation;
             if (mParent != null)
             {
                 mParent.mChildren.Remove(this);
@@ -58,6 +73,7 @@ namespace UnityEngine
             if (worldPositionStays)
             {
                 position = world;
+                rotation = worldRotation;
             }
             EnginePlayer.AwakeTree(gameObject);
         }
@@ -68,6 +84,7 @@ namespace UnityEngine
             copy.mGameObject = owner;
             copy.localPosition = localPosition;
             copy.localScale = localScale;
+            copy.localRotation = localRotation;
             return copy;
         }
     }
