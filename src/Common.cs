@@ -52,7 +52,7 @@ public class Common
     /// <summary>
     /// 商品价格（isInteger 时只取整数部分）
     /// </summary>
-    public static string GetProductNumericPriceByIapId(string iapId, bool isInteger)
+    public static string GetProductNumericPriceByIapId(string iapId, bool isInteger = false)
     {
         string price = WJUtils.GetProductPrice(iapId);
         return isInteger && price.Contains(".") ? price.Substring(0, price.IndexOf('.')) : price;

@@ -50,7 +50,7 @@ public class MapBuilder : EffectWidget
 
     private UGUISlider slider;
     private bool IsInputDown = false;
-    private int EndGarde = -1;
+    protected int EndGarde = -1;
 
     private int EndTweenIndex = 0;
     private UGUIEvent mInputEvent;
@@ -1037,7 +1037,7 @@ public class MapBuilder : EffectWidget
     }
 
 
-    private void GameResult()
+    protected virtual void GameResult()
     {
         // Unsubscribing here keeps a later interstitial stop from showing this result a second
         // time.

@@ -35,12 +35,22 @@ public class MapClassPanel : EffectWidget
         Btn_Endless.interactable = GameArchives.IsOpenEndless == 1;
         Btn_Jigsaw.interactable = GameArchives.IsOpenJigsaw == 1;
         Btn_Classic.onClick.AddListener(OnClickClassic);
+        Btn_Endless.onClick.AddListener(OnClickEndless);
         Btn_Jigsaw.onClick.AddListener(OnClickJigsaw);
     }
 
     private void OnClickClassic()
     {
         PanelManager.Create<GeneralClassifyPanel>("GeneralClassifyPanel", GameObject.Find("Canvas"), null);
+    }
+
+    private void OnClickEndless()
+    {
+        EndlessScorePanel.StartEndlessGame(false);
+        PanelManager.Create<MapEndless>("MapEndless", GameObject.Find("Canvas"), (render) =>
+        {
+            render.mMapTemplate = GameArchives.GetMapEndlessTemp(EndlessScorePanel.UltimatelyPassLevel);
+        });
     }
 
     private void OnClickJigsaw()

@@ -128,6 +128,22 @@ public class StringsTemplate
 			_tem.key = "@Remark_4";
 			_tem.text = "Perfect!";
 			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1033";
+			_tem.text = "Best: {0}";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1034";
+			_tem.text = "Score: {0}";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1043";
+			_tem.text = "New best!";
+			msData.Add(_tem.key, _tem);
+			_tem = new StringsTemplate();
+			_tem.key = "@1047";
+			_tem.text = "Continue_bg";
+			msData.Add(_tem.key, _tem);
 		}
 
 		return msData;

@@ -147,6 +147,13 @@ namespace DG.Tweening
         {
             return sTweens.RemoveAll(t => Equals(t.mId, targetOrId));
         }
+
+        public static int KillAll()
+        {
+            int killed = sTweens.Count;
+            sTweens.Clear();
+            return killed;
+        }
     }
 
     public static class ShortcutExtensions
@@ -159,6 +166,13 @@ namespace DG.Tweening
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             return DOTween.To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
+        {
+            Tweener tween = DOTween.To(() => target.localPosition.y, y => target.localPosition = new Vector3(target.localPosition.x, y, target.localPosition.z), endValue, duration);
+            tween.mTarget = target;
+            return tween;
         }
     }
 }
