@@ -9,31 +9,18 @@ public class ClassicTests
     const string ToTheList = "wait 1\nclick mask\nwait 1\nclick btn_classic\nwait 1\nclick classify_1\nwait 1\n";
     const string Crown = "hold MapBuilder 1.1833\nwait 3\n";
 
-    /// <summary>A fresh data folder whose saved data holds the given ints.</summary>
-    static string Folder(string savedInts)
-    {
-        string dataFolder = FreshGame.NewDataFolder();
-        File.WriteAllText(Path.Combine(dataFolder, "playerprefs.json"), "{\"Ints\":{" + savedInts + "},\"Strings\":{}}");
-        return dataFolder;
-    }
-
-    static string LastScreen(string output)
-    {
-        return output.Substring(output.LastIndexOf("> screen"));
-    }
-
     [Fact]
     public void ClassicShowsTheCategoriesWithTheFingerOnceAndACategoryListsItsMapsWithTheirGrades()
     {
-        string dataFolder = Folder("\"1001\":4,\"1002\":2");
+        string dataFolder = HostRun.DataFolder("\"1001\":4,\"1002\":2");
         string first = HostRun.Launch(dataFolder, "wait 1\nclick mask\nwait 1\nclick btn_classic\nwait 1\nscreen\nclick classify_1\nwait 1\nscreen\n");
         string second = HostRun.Launch(dataFolder, "wait 1\nclick mask\nwait 1\nclick btn_classic\nwait 1\nscreen\n");
 
         Assert.Contains("group\n      classify_2 \"Regular\" [button]\n      classify_3 \"Sprint\" [button]\n", first);
         Assert.Contains("NewPlayerTer\n      classify_1 \"Classic\" [button]\n        pos\n          fingerTween\n", first);
-        Assert.Contains("map_1 \"Level 1\" [button]\n        StarControl\n          star_01\n          star_02\n          star_03\n        crown\n      map_2 \"Level 2\" [button]\n        StarControl\n          star_01\n          star_02\n      map_3 \"Level 3\" [button]\n        StarControl\n      map_4", LastScreen(first));
-        Assert.Contains("map_10 \"Level 10\" [button]", LastScreen(first));
-        Assert.DoesNotContain("map_11", LastScreen(first));
+        Assert.Contains("map_1 \"Level 1\" [button]\n        StarControl\n          star_01\n          star_02\n          star_03\n        crown\n      map_2 \"Level 2\" [button]\n        StarControl\n          star_01\n          star_02\n      map_3 \"Level 3\" [button]\n        StarControl\n      map_4", HostRun.LastScreen(first));
+        Assert.Contains("map_10 \"Level 10\" [button]", HostRun.LastScreen(first));
+        Assert.DoesNotContain("map_11", HostRun.LastScreen(first));
         Assert.DoesNotContain("NewPlayerTer", second);
         Assert.Contains("group\n      classify_1 \"Classic\" [button]\n", second);
     }
@@ -41,7 +28,7 @@ public class ClassicTests
     [Fact]
     public void ACrownIsSavedAndShownNextOpensTheNextMapAShortDrawStartsItAgainAndBackLeavesToTheList()
     {
-        string dataFolder = Folder("");
+        string dataFolder = HostRun.DataFolder("");
         string output = HostRun.Launch(dataFolder, ToTheList + "click map_1\nwait 1\n" + Crown + "screen\nclick btn_next\nwait 1\nscreen\n"
             + "hold MapBuilder 0.3\nwait 3\nscreen\nclick btn_setting\nwait 1\nclick SettingPanel/btn_back\nwait 1\nscreen\n");
 
@@ -62,16 +49,16 @@ public class ClassicTests
     [Fact]
     public void TheHintButtonShowsTheHintLineAndSlowsTheDraw()
     {
-        string output = HostRun.Launch(Folder(""), ToTheList + "click map_4\nwait 1\nclick btn_tips\nwait 1\nscreen\n" + Crown);
+        string output = HostRun.Launch(HostRun.DataFolder(""), ToTheList + "click map_4\nwait 1\nclick btn_tips\nwait 1\nscreen\n" + Crown);
 
-        Assert.Contains("HintLine_Tips\n", LastScreen(output));
+        Assert.Contains("HintLine_Tips\n", HostRun.LastScreen(output));
         Assert.Contains("MT.Track(levelEnd, 0, 1,", output);
     }
 
     [Fact]
     public void TheInGameSettingsShowTheGuideOverTheMapAndCloseOnSet()
     {
-        string output = HostRun.Launch(Folder(""), ToTheList + "click map_3\nwait 1\nclick btn_setting\nwait 1\nscreen\nclick SettingPanel/btn_guide\nwait 1\nscreen\n"
+        string output = HostRun.Launch(HostRun.DataFolder(""), ToTheList + "click map_3\nwait 1\nclick btn_setting\nwait 1\nscreen\nclick SettingPanel/btn_guide\nwait 1\nscreen\n"
             + "click btn_setting\nwait 1\nclick SettingPanel/btn_set\nwait 1\nscreen\npress MapBuilder\nwait 1\nscreen\n");
 
         string[] screens = output.Split("> screen");
@@ -87,7 +74,7 @@ public class ClassicTests
     [Fact]
     public void TheResultOffersTheGiftAndOnMapThreeTheEndlessBannerAndTheJigsawUnlock()
     {
-        string dataFolder = Folder("");
+        string dataFolder = HostRun.DataFolder("");
         string output = HostRun.Launch(dataFolder, ToTheList + "click map_4\nwait 1\n" + Crown + "screen\nclick btn_back\nwait 1\nclick map_3\nwait 1\n" + Crown
             + "screen\nclick JigsawUnlockTips/btn_next\nwait 1\nscreen\n");
 
@@ -105,7 +92,7 @@ public class ClassicTests
     [Fact]
     public void AMapAtThreeStarsOffersTheCrownHintFirst()
     {
-        string output = HostRun.Launch(Folder("\"1004\":3"), ToTheList + "click map_4\nwait 1\nscreen\nclick btn_close\nwait 1\nscreen\n"
+        string output = HostRun.Launch(HostRun.DataFolder("\"1004\":3"), ToTheList + "click map_4\nwait 1\nscreen\nclick btn_close\nwait 1\nscreen\n"
             + "click btn_setting\nwait 1\nclick SettingPanel/btn_back\nwait 1\nclick map_4\nwait 1\nclick playAds\nwait 1\nscreen\n");
 
         string[] screens = output.Split("> screen");

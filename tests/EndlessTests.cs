@@ -13,10 +13,7 @@ public class EndlessTests
     /// <summary>A fresh data folder whose saved data has the maps that open endless mode passed.</summary>
     static string EndlessFolder()
     {
-        string dataFolder = FreshGame.NewDataFolder();
-        string passed = string.Join(",", Enumerable.Range(1001, 20).Select(key => "\"" + key + "\":1"));
-        File.WriteAllText(Path.Combine(dataFolder, "playerprefs.json"), "{\"Ints\":{" + passed + "},\"Strings\":{}}");
-        return dataFolder;
+        return HostRun.DataFolder(string.Join(",", Enumerable.Range(1001, 20).Select(key => "\"" + key + "\":1")));
     }
 
     [Fact]

@@ -27,6 +27,19 @@ static class HostRun
         }
     }
 
+    /// <summary>A fresh data folder whose saved data holds the given ints ("\"key\":value,...").</summary>
+    public static string DataFolder(string savedInts)
+    {
+        string dataFolder = FreshGame.NewDataFolder();
+        File.WriteAllText(Path.Combine(dataFolder, "playerprefs.json"), "{\"Ints\":{" + savedInts + "},\"Strings\":{}}");
+        return dataFolder;
+    }
+
+    public static string LastScreen(string output)
+    {
+        return output.Substring(output.LastIndexOf("> screen"));
+    }
+
     public static JsonElement SavedInts(string dataFolder)
     {
         return JsonDocument.Parse(File.ReadAllText(Path.Combine(dataFolder, "playerprefs.json"))).RootElement.GetProperty("Ints");

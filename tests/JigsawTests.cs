@@ -14,14 +14,7 @@ public class JigsawTests
     /// <summary>A fresh data folder whose saved data opens jigsaw mode, with the given saved ints.</summary>
     static string JigsawFolder(string savedInts = "")
     {
-        string dataFolder = FreshGame.NewDataFolder();
-        File.WriteAllText(Path.Combine(dataFolder, "playerprefs.json"), "{\"Ints\":{\"GA-IsOpenJigsaw\":1" + savedInts + "},\"Strings\":{}}");
-        return dataFolder;
-    }
-
-    static string LastScreen(string output)
-    {
-        return output.Substring(output.LastIndexOf("> screen"));
+        return HostRun.DataFolder("\"GA-IsOpenJigsaw\":1" + savedInts);
     }
 
     [Fact]
@@ -35,7 +28,7 @@ public class JigsawTests
         Assert.Contains("    MapIcon\n      1\n        111001 texture:Jigasw_Win_1_1\n      2\n        111002 texture:Jigasw_Win_1_2\n      0\n        111003", result);
         Assert.Contains("    btn_next [button]\n", result);
         Assert.Contains("    crown\n", result);
-        Assert.Contains("jigsaw_1 texture:j_01 \"3/3\" [button]\n      jigsaw_2 texture:j_01 \"0/3\" [button]", LastScreen(output));
+        Assert.Contains("jigsaw_1 texture:j_01 \"3/3\" [button]\n      jigsaw_2 texture:j_01 \"0/3\" [button]", HostRun.LastScreen(output));
         Assert.Equal(3, HostRun.SavedInts(dataFolder).GetProperty("GA_Jigasw_101001").GetInt32());
     }
 
@@ -44,7 +37,7 @@ public class JigsawTests
     {
         string output = HostRun.Launch(JigsawFolder(), ToTheList + "click jigsaw_1\nwait 1\n" + WinPiece + "hold input 0.5\nwait 2\nscreen\n");
 
-        string result = LastScreen(output);
+        string result = HostRun.LastScreen(output);
         Assert.Contains("MT.Track(stepEnd, 101001;2, 0)", output);
         Assert.Contains("group_modelub\n      0\n        icon texture:Jigasw_Win_1_1\n      1\n        question image:\n      2\n        question image:\n", result);
         Assert.Contains("    low image:Result_Low\n", result);
@@ -58,8 +51,8 @@ public class JigsawTests
         string dataFolder = JigsawFolder();
         string output = HostRun.Launch(dataFolder, ToTheList + "click jigsaw_1\nwait 1\n" + WinPiece + "click btn_back\nwait 1\nscreen\n");
 
-        Assert.Contains("Canvas\n  TopTipsPanel\n  JigaswListPanel\n", LastScreen(output));
-        Assert.Contains("jigsaw_1 texture:j_01 \"1/3\" [button]", LastScreen(output));
+        Assert.Contains("Canvas\n  TopTipsPanel\n  JigaswListPanel\n", HostRun.LastScreen(output));
+        Assert.Contains("jigsaw_1 texture:j_01 \"1/3\" [button]", HostRun.LastScreen(output));
         Assert.Equal(1, HostRun.SavedInts(dataFolder).GetProperty("GA_Jigasw_101001").GetInt32());
     }
 
@@ -68,7 +61,7 @@ public class JigsawTests
     {
         string output = HostRun.Launch(JigsawFolder(",\"GA_Jigasw_101001\":3"), ToTheList + "click jigsaw_1\nwait 1\nscreen\n");
 
-        string over = LastScreen(output);
+        string over = HostRun.LastScreen(output);
         Assert.Contains("Canvas\n  TopTipsPanel\n  JigsawOver\n", over);
         Assert.Contains("111003 texture:Jigasw_Win_1_3", over);
         Assert.Contains("plan \"All 3 pieces placed\"", over);
