@@ -40,9 +40,7 @@ public class ScoreJumpy : MonoBehaviour
         mText.text = mShowValue.ToString();
         if (mShowValue == mResultValue && AddEndCallback != null)
         {
-            ED_Void callback = AddEndCallback;
-            AddEndCallback = null;
-            callback();
+            AddEndCallback();
         }
     }
 }
