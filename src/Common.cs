@@ -116,13 +116,11 @@ public class Common
     }
 
     /// <summary>
-    /// 实例化 Resources 下的预制体，放在 parent 下，以预制体命名
+    /// 实例化 Resources 下的预制体，放在 parent 下
     /// </summary>
     public static GameObject InstantiateDump(string path, GameObject parent)
     {
-        GameObject go = (GameObject)Object.Instantiate(Resources.Load(path, typeof(GameObject)), parent.transform);
-        go.name = path.Substring(path.LastIndexOf('/') + 1);
-        return go;
+        return WJUtils.InstantiatePrefab(path, parent);
     }
 
     /// <summary>

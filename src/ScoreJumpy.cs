@@ -18,7 +18,6 @@ public class ScoreJumpy : MonoBehaviour
 
     public int ResultValue
     {
-        get { return mResultValue; }
         set
         {
             mResultValue = value;
