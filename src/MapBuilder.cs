@@ -815,7 +815,7 @@ public class MapBuilder : EffectWidget
         });
     }
 
-    private void OnClickBack()
+    protected virtual void OnClickBack()
     {
         // Leaving before a release saves the -1 grade and sends the level-end event. After
         // grading, both of these already happened in DrawEndGrade and GameResult.

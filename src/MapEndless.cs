@@ -38,6 +38,15 @@ public class MapEndless : MapBuilder
         }
     }
 
+    protected override void OnClickBack()
+    {
+        EndlessScorePanel.OverEndlessGame(false);
+        PanelManager.Create<MapClassPanel>("MapClassPanel", GameObject.Find("Canvas"), (panel) =>
+        {
+            panel.FromType = 3;
+        }, PanelManager.CloseType.MoveIn);
+    }
+
     private void NextMap()
     {
         PlayMap(GameArchives.GetMapEndlessTemp(EndlessScorePanel.UltimatelyPassLevel));

@@ -59,6 +59,18 @@ public class EndlessTests
     }
 
     [Fact]
+    public void LeavingARunFromTheSettingsFadesTheScoreOutUntilTheNextRunStartsAtZero()
+    {
+        string output = HostRun.Launch(EndlessFolder(), ToEndless + Crown + "click btn_setting\nwait 1\nclick SettingPanel/btn_back\nwait 1\nscreen\n"
+            + "click btn_endless\nwait 1\nscreen\n");
+
+        string[] screens = output.Split("> screen");
+        Assert.Contains("  MapClassPanel\n", screens[1]);
+        Assert.DoesNotContain("EndlessScorePanel", screens[1]);
+        Assert.Contains("  EndlessScorePanel\n    combo\n    score \"0\"\n", screens[2]);
+    }
+
+    [Fact]
     public void AddEndlessScoreGivesPointsByGradeAndDoublesFromTheSecondTopGradeInARow()
     {
         FreshGame game = new FreshGame();
@@ -88,14 +100,13 @@ public class EndlessTests
     {
         FreshGame game = new FreshGame();
         game.Call("GameArchives.Init");
-        Func<int, string> pick = level => (string)game.Type("MapTemplate").GetField("key").GetValue(game.Call("GameArchives.GetMapEndlessTemp", level));
+        Func<object, string, object> field = (temp, name) => game.Type("MapTemplate").GetField(name).GetValue(temp);
 
-        string[] firstFour = Enumerable.Range(0, 4).Select(i => pick(0)).ToArray();
-        string[] late = Enumerable.Range(0, 60).Select(i => pick(100)).ToArray();
+        object[] early = Enumerable.Range(0, 40).Select(i => game.Call("GameArchives.GetMapEndlessTemp", i % 10)).ToArray();
+        object[] late = Enumerable.Range(0, 60).Select(i => game.Call("GameArchives.GetMapEndlessTemp", 100)).ToArray();
 
-        Assert.Equal(new[] { "1001", "1002", "1003", "1004" }, firstFour.OrderBy(k => k));
-        Assert.Contains(pick(0), firstFour);
-        Assert.All(late, key => Assert.InRange(int.Parse(key), 1001, 1025));
-        Assert.Contains(late, key => int.Parse(key) > 1005);
+        Assert.All(early, temp => Assert.Equal(0, field(temp, "Sequence")));
+        Assert.All(late, temp => Assert.False((bool)field(temp, "IsNull")));
+        Assert.Contains(late, temp => (int)field(temp, "Sequence") > 0);
     }
 }

@@ -436,7 +436,8 @@ namespace UnityEngine
 
         /// <summary>
         /// What is shown: the active objects under each Canvas, indented, with a Text's text, an
-        /// Image's sprite, a RawImage's texture and a button's state.
+        /// Image's sprite, a RawImage's texture and a button's state. An object under a CanvasGroup
+        /// whose alpha is 0 cannot be seen and is left out, with its children.
         /// </summary>
         public static string Screen()
         {
@@ -453,6 +454,11 @@ namespace UnityEngine
 
         static void Show(Transform at, int depth, StringBuilder shown)
         {
+            CanvasGroup group = (CanvasGroup)at.gameObject.GetComponent(typeof(CanvasGroup));
+            if (group != null && group.alpha == 0)
+            {
+                return;
+            }
             shown.Append(' ', depth * 2).Append(at.name);
             foreach (Component component in at.gameObject.mComponents)
             {
