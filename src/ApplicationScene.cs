@@ -65,7 +65,7 @@ public class ApplicationScene : WJApplication
 
 
     //app进入后台
-    private bool mIsPlayed = false;
+    private bool mIsPlayed = true;
     private int mEnterTimes = 0;
     private DateTime mEnterBackgroundTime = DateTime.Now;
 
@@ -74,6 +74,7 @@ public class ApplicationScene : WJApplication
         if (isFocus)
         {
             Debug.Log("Background Time : " + (DateTime.Now - mEnterBackgroundTime).TotalSeconds + "seconds");
+            mIsPlayed = true;
             return;
         }
 
@@ -124,7 +125,11 @@ public class ApplicationScene : WJApplication
         {
             MT.LogCustomEvent("click rewarded");
             string getFreeLockKey = WJUtils.GetLastRewardVideoLockKey();
-            if (getFreeLockKey == "getTips")
+            if (getFreeLockKey == "getCrownTips")
+            {
+                MT.TrackADS(4, 9, MT.ADS_FAILED.None);
+            }
+            else if (getFreeLockKey == "getTips")
             {
                 MT.TrackADS(4, 4, MT.ADS_FAILED.None);
             }

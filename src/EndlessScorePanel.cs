@@ -97,8 +97,8 @@ public class EndlessScorePanel : EffectWidget
         {
             if (mScoreJumpy == null) return;
             mScoreJumpy.ResultValue = value;
-            // A handler is added on every set, so the end callback can fire once per accumulated
-            // subscription.
+            // The handler is removed before it is added, so the end callback fires once.
+            mScoreJumpy.AddEndCallback -= EndAddDoubleScore;
             mScoreJumpy.AddEndCallback += EndAddDoubleScore;
             sEndlessScore = value;
             // The beat-the-record effect plays once per session; isplayEffect is only reset in
@@ -163,7 +163,7 @@ public class EndlessScorePanel : EffectWidget
         }
         if (sDoubleHit >= 2)
         {
-            ++MaxDoubleHitCount;
+            MaxDoubleHitCount = sDoubleHit - 1;
 
             addtweenscore += addtweenscore;
         }

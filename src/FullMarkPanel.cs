@@ -63,6 +63,7 @@ public class FullMarkPanel : EffectWidget {
         TopTipsPanel.sTopTipsPanel.Hide();
 
         MT.Track("getCrown", 0);
+        DOTween.Kill(WJUtils.FindComponent<Image>(gameObject, "playAds"));
 
         if (AnEndCallback != null)
         {
@@ -77,6 +78,7 @@ public class FullMarkPanel : EffectWidget {
     void OnClickClose()
     {
         MT.Track("getCrown", 1);
+        DOTween.Kill(WJUtils.FindComponent<Image>(gameObject, "playAds"));
 
         if (AnEndCallback != null)
         {           

@@ -270,11 +270,9 @@ public class GameArchives
         }
         set
         {
-            // This compares the Windows flag but assigns to sIsPopupEndlessUnlock. The saved key
-            // still receives the value.
             if (value == 1 && sIsPopupEndlessUnlockWindows != value)
             {
-                sIsPopupEndlessUnlock = value;
+                sIsPopupEndlessUnlockWindows = value;
                 PlayerPrefs.SetInt("GA-sIsPopupEndlessUnlockWindows", value);
                 PlayerPrefs.Save();
             }
@@ -636,7 +634,7 @@ public class GameArchives
         int _sequence = temp.Sequence;
         // Results are only recorded for maps that already have a record. A map that was never
         // unlocked is ignored without any message.
-        if (Dic_MapDataCollect.ContainsKey(_sequence))//分组已解锁
+        if (Dic_MapDataCollect.ContainsKey(_sequence) && Dic_MapDataCollect[_sequence].ContainsKey(temp.key))//分组已解锁
         {
             if (Dic_MapDataCollect[_sequence].ContainsKey(temp.key))//地图已解锁
             {
@@ -1094,10 +1092,10 @@ public class GameArchives
         int _sequence = UnityEngine.Random.Range(0, _index);
         List<MapTemplate> _mapTemp = Dic_AllMapTemp[_sequence];
         for (int i = 0; i < _mapTemp.Count; i++) {
-            // The int overload of Random.Range excludes the upper bound, so the last template in
-            // the list is never chosen here. The loop makes Count random tries rather than
+            // The int overload of Random.Range excludes the upper bound, so any template in the
+            // list can be chosen here. The loop makes Count random tries rather than
             // visiting each template once, so it can fall through while unused templates remain.
-            int _rand = UnityEngine.Random.Range(0, _mapTemp.Count - 1);
+            int _rand = UnityEngine.Random.Range(0, _mapTemp.Count);
             if (!mLis_OldTempKey.Contains(_mapTemp[_rand].key)) {
                 mLis_OldTempKey.Add(_mapTemp[_rand].key);
                 return _mapTemp[_rand];

@@ -446,11 +446,10 @@ public class GameResult : EffectWidget
         Common.slastShowChartBoostLocation = 5;
         // Runs as the end callback of the gift panel or the unlock tip, so the cross-promo view
         // waits until that popup has finished.
-        if (CrossPromoView._instance.IsReady() == false)
+        if (CrossPromoView._instance.IsReady())
         {
             // Slides the move target to x = 100 over 0.3 s first, and only then opens the
-            // cross-promo view; the view is opened only when the promo instance reports it is not
-            // ready.
+            // cross-promo view.
             DOTween.To(() => { return mMoveTager.anchoredPosition.x; }, a => { mMoveTager.anchoredPosition = new Vector2(a, 0); }, 100f, 0.3f)
            .OnComplete(() =>
           {

@@ -125,7 +125,7 @@ public class GameResultE : EffectWidget
             }
             else
             {
-                MT.TrackADS(3, 5, MT.ADS_FAILED.Cooldown);
+                MT.TrackADS(3, 5, MT.ADS_FAILED.NotReady);
                 PlayEffect();
             }
         }
@@ -179,7 +179,9 @@ public class GameResultE : EffectWidget
     {
         WJUtils.FindComponent<Button>(gameObject, "Appraise").gameObject.SetActive(Common.IsAdsRemoved());
         WJUtils.FindComponent<Button>(gameObject, "NoAds").gameObject.SetActive(!Common.IsAdsRemoved());
+        WJUtils.FindComponent<Button>(gameObject, "Appraise").onClick.RemoveAllListeners();
         WJUtils.FindComponent<Button>(gameObject, "Appraise").onClick.AddListener(OnClickAppraise);
+        WJUtils.FindComponent<Button>(gameObject, "NoAds").onClick.RemoveAllListeners();
         WJUtils.FindComponent<Button>(gameObject, "NoAds").onClick.AddListener(OnClickNoAds);
         mRestoreBtn = WJUtils.FindComponent<Button>(gameObject, "restore");
         mRestoreBtn.gameObject.SetActive(false);
@@ -286,6 +288,8 @@ public class GameResultE : EffectWidget
     }
     private void PlayEffect()
     {
+        WJUtils.onInterstitialStop -= PlayEffect;
+        CancelInvoke("NoChartBoost");
         if (sUltimatelyScore > GameArchives.EndlessHigScore)
         {
             Common.PlaySoundEffect("SFX:applause");

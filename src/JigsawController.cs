@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -81,9 +82,10 @@ public class JigsawController : EffectWidget {
 
     private void StartJigsawMap()
     {
-        // Drops a stop handler left over from the last ad, so an earlier callback cannot fire
-        // again and start one more piece.
+        // Drops a stop handler and a fallback left over from the last ad, so an earlier callback
+        // cannot fire again and start one more piece.
         WJUtils.onInterstitialStop -= AdsCallback;
+        CancelInvoke("NoChartBoost");
 
         // With 3 pieces, StartJigsawMap at index 2 opens the result instead of moving to index 3.
         if (mMapIndex >= mLis_JigaswModelueTemplate.Count - 1)
@@ -259,7 +261,7 @@ public class JigsawController : EffectWidget {
 
         // MapRect is "x,y,size". The piece moves to (x,y) and becomes size × size.
         string[] rect = mLis_JigaswModelueTemplate[mMapIndex].MapRect.Split(',');
-        Vector3 pos = new Vector3(float.Parse(rect[0]), float.Parse(rect[1]));
+        Vector3 pos = new Vector3(float.Parse(rect[0], CultureInfo.InvariantCulture), float.Parse(rect[1], CultureInfo.InvariantCulture));
 
         // The piece is moved under the jigsaw parent before tweening, so DOLocalMove targets the
         // parent's local space.
@@ -271,11 +273,11 @@ public class JigsawController : EffectWidget {
         }, (a) =>
         {
             jigsawIcon.sizeDelta = new Vector2(a, a);
-        }, float.Parse(rect[2]), 0.5f);
+        }, float.Parse(rect[2], CultureInfo.InvariantCulture), 0.5f);
 
         jigsawIcon.DOScale(Vector3.one, 0.5f);
 
-        jigsawIcon.DOLocalMove(new Vector2(float.Parse(rect[0]), float.Parse(rect[1])), 0.5f).OnComplete(() =>
+        jigsawIcon.DOLocalMove(new Vector2(float.Parse(rect[0], CultureInfo.InvariantCulture), float.Parse(rect[1], CultureInfo.InvariantCulture)), 0.5f).OnComplete(() =>
         {
             // Once in place, the piece goes to its tier parent, which sets its layering among the
             // other pieces.
@@ -325,9 +327,10 @@ public class JigsawController : EffectWidget {
     /// </summary>
     private void PopupResult()
     {
-        // Called on some paths without PlayAds first, so any stop handler still hooked is removed
-        // here.
+        // Called on some paths without PlayAds first, so any stop handler still hooked, and its
+        // fallback, are removed here.
         WJUtils.onInterstitialStop -= AdsCallback;
+        CancelInvoke("NoChartBoost");
 
         GameArchives.SaveJigsawGarde(mJigaswTemplate, mAllGarde);
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Result screen: shows the pieces earned for a picture, along with the sharing, settings, rating,
@@ -54,8 +55,8 @@ public class JigsawOver : EffectWidget
                 string[] pos = jigsawTem.MapRect.Split(',');
                 // Uses the same "x,y,size" MapRect format as the game view, so each piece sits
                 // where it was placed during play.
-                rect.anchoredPosition = new Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
-                rect.sizeDelta = new Vector2(float.Parse(pos[2]), float.Parse(pos[2]));
+                rect.anchoredPosition = new Vector2(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture));
+                rect.sizeDelta = new Vector2(float.Parse(pos[2], CultureInfo.InvariantCulture), float.Parse(pos[2], CultureInfo.InvariantCulture));
             }
         }
 
@@ -137,11 +138,12 @@ public class JigsawOver : EffectWidget
         WJUtils.FindComponent<Button>(gameObject, "NoAds").gameObject.SetActive(!Common.IsAdsRemoved());
 
         // Appraise is already bound in SuperOnStart, and InitStore runs again after each purchase,
-        // so every call adds one more listener. One click can then open the store page more than
-        // once.
+        // so the listeners are cleared first and each button keeps one.
+        WJUtils.FindComponent<Button>(gameObject, "Appraise").onClick.RemoveAllListeners();
         WJUtils.FindComponent<Button>(gameObject, "Appraise").onClick.AddListener(OnClickAppraise);
 
         //----无广告
+        WJUtils.FindComponent<Button>(gameObject, "NoAds").onClick.RemoveAllListeners();
         WJUtils.FindComponent<Button>(gameObject, "NoAds").onClick.AddListener(OnClickNoAds);
 
         //----历史购买

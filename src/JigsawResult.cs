@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -104,8 +105,8 @@ public class JigsawResult : EffectWidget
                 // MapRect is "x,y,size". The third value is used for both width and height, so
                 // "120,-40,80" puts an 80 by 80 square at (120,-40).
                 string[] str = mTem.MapRect.Split(',');
-                tranJIgaw.anchoredPosition = new Vector2(float.Parse(str[0]),float.Parse(str[1]));
-                tranJIgaw.sizeDelta = new Vector2(float.Parse(str[2]),float.Parse(str[2]));
+                tranJIgaw.anchoredPosition = new Vector2(float.Parse(str[0], CultureInfo.InvariantCulture),float.Parse(str[1], CultureInfo.InvariantCulture));
+                tranJIgaw.sizeDelta = new Vector2(float.Parse(str[2], CultureInfo.InvariantCulture),float.Parse(str[2], CultureInfo.InvariantCulture));
             }
 
 

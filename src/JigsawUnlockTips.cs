@@ -62,6 +62,7 @@ public class JigsawUnlockTips : EffectWidget
         if (AnEndCallback != null)
         {
             AnEndCallback();
+            AnEndCallback = null;
         }
     }
 

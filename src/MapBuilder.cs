@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using DG.Tweening;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
@@ -233,9 +234,9 @@ public class MapBuilder : EffectWidget
         for (int i = 0; i < LineDatas.Length; i++)
         {
             string[] pointDatas = LineDatas[i].Split(',');
-            float x = float.Parse(pointDatas[0]);
-            float y = float.Parse(pointDatas[1]);
-            float z = float.Parse(pointDatas[2]);
+            float x = float.Parse(pointDatas[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(pointDatas[1], CultureInfo.InvariantCulture);
+            float z = float.Parse(pointDatas[2], CultureInfo.InvariantCulture);
 
             Vector3 pos = new Vector3(x, y, z);
             RectTransform go_sp = GameObject.Instantiate(mSignPoint);
@@ -584,8 +585,9 @@ public class MapBuilder : EffectWidget
         }
 
         IsInputDown = true;
-        // The pointer-up handler is subscribed only after a press, and both handlers are removed
-        // on release, so each screen takes only one draw attempt.
+        // The pointer-up handler is subscribed only after a press, once however many presses come,
+        // and both handlers are removed on release, so each screen takes only one draw attempt.
+        mInputEvent.onPointerUp -= OnTouchScreenEnd;
         mInputEvent.onPointerUp += OnTouchScreenEnd;
         Common.PlaySoundEffect("SFX:extend");
     }
@@ -755,7 +757,7 @@ public class MapBuilder : EffectWidget
             GameArchives.NowMapTemplate = mMapTemplate;
 
         }, PanelManager.CloseType.MoveIn, 0.3f, Ease.InOutSine);
-        // Retry analytics encode the previous grade as 3 to 6; a retry with no grade sends 0.
+        // Retry analytics encode the previous grade as 3 to 7; a retry with no grade sends 0.
         int lv = 0;
         if (EndGarde == 0)
             lv = 3;
@@ -765,6 +767,8 @@ public class MapBuilder : EffectWidget
             lv = 5;
         else if (EndGarde == 3)
             lv = 6;
+        else if (EndGarde == 4)
+            lv = 7;
         MT.Track("levelStart", lv);
     }
 
@@ -1039,9 +1043,10 @@ public class MapBuilder : EffectWidget
 
     protected virtual void GameResult()
     {
-        // Unsubscribing here keeps a later interstitial stop from showing this result a second
-        // time.
+        // Unsubscribing here and cancelling the fallback keep a later interstitial stop or the
+        // timer from showing this result a second time.
         WJUtils.onInterstitialStop -= GameResult;
+        CancelInvoke("NoChartBoost");
         RectTransform Setting = mBtn_Setting.transform as RectTransform;
         DOTween.To(() => { return Setting.anchoredPosition.y; }, a => { Setting.anchoredPosition = new Vector2(Setting.anchoredPosition.x, a); }, 300, 0.3f).SetId(mBtn_Setting);
         RectTransform Tips = mBtn_Tips.transform as RectTransform;

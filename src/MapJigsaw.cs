@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -55,8 +56,8 @@ public class MapJigsaw : EffectWidget
         {
             string[] start = pointDatas[i].Split(',');
             string[] end = pointDatas[(i + 1) % pointDatas.Length].Split(',');
-            float dx = float.Parse(end[0]) - float.Parse(start[0]);
-            float dy = float.Parse(end[1]) - float.Parse(start[1]);
+            float dx = float.Parse(end[0], CultureInfo.InvariantCulture) - float.Parse(start[0], CultureInfo.InvariantCulture);
+            float dy = float.Parse(end[1], CultureInfo.InvariantCulture) - float.Parse(start[1], CultureInfo.InvariantCulture);
             AllLenght += (float)Math.Sqrt(dx * dx + dy * dy);
         }
     }
@@ -72,6 +73,7 @@ public class MapJigsaw : EffectWidget
     private void OnTouchScreenBegin(PointerEventData t)
     {
         IsInputDown = true;
+        mInputEvent.onPointerUp -= OnTouchScreenEnd;
         mInputEvent.onPointerUp += OnTouchScreenEnd;
         Common.PlaySoundEffect("SFX:extend");
     }

@@ -80,7 +80,8 @@ public class ClassicTests
 
         string[] screens = output.Split("> screen");
         Assert.Contains("WJSound2D.Play(SFX:gift)", screens[0]);
-        Assert.Contains("MT.Track(showCross, 0, 2)", screens[0]);
+        Assert.Contains("MT.Track(showCross, 1, 2)", screens[0]);
+        Assert.DoesNotContain("MT.Track(showCross, 0, 2)", screens[0]);
         Assert.DoesNotContain("GiftPanel", screens[1]);
         Assert.Contains("banner\n      lb_tips \"Pass 20 levels to open endless mode!\"", screens[2]);
         Assert.Contains("  JigsawUnlockTips\n    btn_next [button]", screens[2]);
@@ -149,12 +150,31 @@ public class ClassicTests
     }
 
     [Fact]
+    public void ASecondPressBeforeTheReleaseStillDrawsOnce()
+    {
+        FreshGame game = new FreshGame();
+        object panel = StartMap(game, "1009");
+
+        game.Call("UnityEngine.EnginePlayer.Press", "MapBuilder");
+        game.Call("UnityEngine.EnginePlayer.Run", 30 / 60f);
+        game.Call("UnityEngine.EnginePlayer.Press", "MapBuilder");
+        game.Call("UnityEngine.EnginePlayer.Run", 41 / 60f);
+        game.Call("UnityEngine.EnginePlayer.Release", "MapBuilder");
+        game.Call("UnityEngine.EnginePlayer.Run", 3f);
+
+        Assert.Equal(4, Private(panel, "EndGarde"));
+    }
+
+    [Fact]
     public void SaveGardeKeepsTheBestGradeCountsThePlaysAndOpensTheNextMap()
     {
         FreshGame game = new FreshGame();
         game.Call("GameArchives.Init");
         object map = game.Call("MapTemplate.Tem", new object[] { new object[] { "1025" } });
         MethodInfo save = game.Type("GameArchives").GetMethod("SaveGarde");
+        object unrecorded = Activator.CreateInstance(game.Type("MapTemplate"));
+        game.Type("MapTemplate").GetField("key").SetValue(unrecorded, "1099");
+        save.Invoke(null, new object[] { unrecorded, 3, string.Empty });
 
         foreach (int garde in new[] { 0, 3, 1 })
         {
@@ -165,6 +185,7 @@ public class ClassicTests
         Assert.Equal(3, game.Call("GameArchives.GetGarde", "1025", 4));
         Assert.Equal(new[] { 3, 2, 2, -3 }, new[] { "PlayCount", "Pass", "ThreeStarPass", "PerfectStarPass" }.Select(f => (int)record.GetType().GetField(f).GetValue(record)));
         Assert.Equal(0, game.Call("GameArchives.GetGarde", "1026", 5));
+        Assert.Equal(-1, game.Call("GameArchives.GetGarde", "1099", 0));
     }
 
     [Theory]

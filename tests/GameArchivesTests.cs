@@ -32,6 +32,17 @@ public class GameArchivesTests
         Assert.Equal(1, game.Call("GameArchives.GetAllCrownCount"));
     }
 
+    [Fact]
+    public void TheSavedEndlessUnlockWindowsFlagComesBackOnItsOwn()
+    {
+        FreshGame game = new FreshGame();
+        game.Call("UnityEngine.PlayerPrefs.SetInt", "GA-sIsPopupEndlessUnlockWindows", 1);
+        game.Call("GameArchives.Init");
+
+        Assert.Equal(1, game.Type("GameArchives").GetProperty("IsPopupEndlessUnlockWindows").GetValue(null));
+        Assert.Equal(0, game.Type("GameArchives").GetProperty("IsPopupEndlessUnlock").GetValue(null));
+    }
+
     [Theory]
     [InlineData(3, 0)]
     [InlineData(2, -1)]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
@@ -72,8 +73,14 @@ public class JigsawTests
     [InlineData(1f, 3)]
     [InlineData(1.1833f, 4)]
     [InlineData(1.5f, 0)]
-    public void APieceGradesTheDrawnLengthAgainstItsOutline(float holdSeconds, int grade)
+    [InlineData(1.1833f, 4, 2)]
+    [InlineData(1.1833f, 4, 1, ",")]
+    public void APieceGradesTheDrawnLengthAgainstItsOutline(float holdSeconds, int grade, int presses = 1, string decimalSeparator = ".")
     {
+        CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        culture.NumberFormat.NumberDecimalSeparator = decimalSeparator;
+        culture.NumberFormat.NumberGroupSeparator = decimalSeparator == "," ? "." : ",";
+        CultureInfo.CurrentCulture = culture;
         FreshGame game = new FreshGame();
         game.Call("CrossPromoView.Init");
         game.Call("PanelManager.LoadScene", "GameScene");
@@ -87,9 +94,13 @@ public class JigsawTests
         callback.SetValue(panel, Expression.Lambda(callback.FieldType, Expression.Call(Expression.Constant(grades), "Add", null, args[0]), args).Compile());
         game.Call("UnityEngine.EnginePlayer.Run", 0.5f);
 
-        game.Call("UnityEngine.EnginePlayer.Press", "input");
+        for (int press = 0; press < presses; press++)
+        {
+            game.Call("UnityEngine.EnginePlayer.Press", "input");
+        }
         game.Call("UnityEngine.EnginePlayer.Run", holdSeconds);
         game.Call("UnityEngine.EnginePlayer.Release", "input");
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
         Assert.Equal(new[] { grade }, grades);
     }
