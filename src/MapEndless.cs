@@ -7,6 +7,8 @@ public class MapEndless : MapBuilder
 {
     protected override void GameResult()
     {
+        WJUtils.onInterstitialStop -= GameResult;
+        CancelInvoke("NoChartBoost");
         if (EndGarde > 0)
         {
             EndlessScorePanel.AddEndlessScore(EndGarde);
