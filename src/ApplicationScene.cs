@@ -127,7 +127,7 @@ public class ApplicationScene : WJApplication
             string getFreeLockKey = WJUtils.GetLastRewardVideoLockKey();
             if (getFreeLockKey == "getCrownTips")
             {
-                MT.TrackADS(4, 9, MT.ADS_FAILED.None);
+                MT.TrackADS(MT.ADS_ACTION.click, MT.ADS_LOC.Lev_WINCrownPlus, MT.ADS_FAILED.None);
             }
             else if (getFreeLockKey == "getTips")
             {

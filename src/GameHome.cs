@@ -304,7 +304,7 @@ public class GameHome : EffectWidget
     {
         if (Input.GetKeyDown("z"))
 	    {
-            Invoke("aaaa", 1);
+            Invoke("LogDebugCounter", 1);
         }
     }
     /// <summary>
@@ -315,7 +315,7 @@ public class GameHome : EffectWidget
         HideCrossPromoView(); 
     }
     int debugCounter;
-    void aaaa()
+    void LogDebugCounter()
     {
         Debug.Log(debugCounter++);
     }

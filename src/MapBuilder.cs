@@ -104,7 +104,7 @@ public class MapBuilder : EffectWidget
         }
     }
 
-    IEnumerator DoSomething()
+    IEnumerator PlayEndTweens()
     {
         // This walks the segments in order and rotates each one to its RotAngle. The first undrawn
         // segment (width 0) or the end of the list triggers grading.
@@ -112,7 +112,7 @@ public class MapBuilder : EffectWidget
         {
             if (mLis_LineData[EndTweenIndex].ImgLine.sizeDelta.x <= 0)
             {
-                StopCoroutine("DoSomething");
+                StopCoroutine("PlayEndTweens");
                 DrawEndGrade();
             }
             else
@@ -120,7 +120,7 @@ public class MapBuilder : EffectWidget
                 this.EndGamePlayTween(mLis_LineData[EndTweenIndex], () =>
                 {
                     EndTweenIndex++;
-                    StartCoroutine(DoSomething());
+                    StartCoroutine(PlayEndTweens());
                 });
 
                 // Consecutive segments flagged NeedPlayNow rotate at the same time as the current
@@ -140,7 +140,7 @@ public class MapBuilder : EffectWidget
         }
         else
         {
-            StopCoroutine("DoSomething");
+            StopCoroutine("PlayEndTweens");
             DrawEndGrade();
             yield return null;
         }
@@ -551,7 +551,7 @@ public class MapBuilder : EffectWidget
         {
             mBtn_Tips.GetComponent<Animator>().Play("tipsend");
 
-            Animator fingerTween = (Animator)WJUtils.FindComponent<Animator>(mBtn_Tips.gameObject, "fingerTween");
+            Animator fingerTween = WJUtils.FindComponent<Animator>(mBtn_Tips.gameObject, "fingerTween");
             fingerTween.gameObject.SetActive(false);
 
             PlayerPrefs.SetInt("MapBuilder_mBtn_Tips", -1);
@@ -606,7 +606,7 @@ public class MapBuilder : EffectWidget
             // overshoot of the last segment.
             DarwLength += mLis_LineData[i].ImgLine.sizeDelta.x;
         }
-        StartCoroutine(DoSomething());
+        StartCoroutine(PlayEndTweens());
         AnSliderPlan();
     }
 
@@ -993,7 +993,7 @@ public class MapBuilder : EffectWidget
         }
         else
         {
-            MT.TrackADS(3, 9, MT.ADS_FAILED.UserCancel);
+            MT.TrackADS(MT.ADS_ACTION.show, MT.ADS_LOC.Lev_WINCrownPlus, MT.ADS_FAILED.UserCancel);
         }
     }
 
