@@ -30,8 +30,7 @@ public class GameArchives
         {
             // Negative counters mean the pass has not been achieved yet, so they are reported as
             // 0. For example, Pass=-2, ThreeStarPass=5, PerfectStarPass=-1 gives "0;5;0".
-            string _v6 = ((Pass <= 0 ? 0 : Pass) + ";" + (ThreeStarPass <= 0 ? 0 : ThreeStarPass) + ";" + (PerfectStarPass <= 0 ? 0 : PerfectStarPass));
-            return _v6;
+            return (Pass <= 0 ? 0 : Pass) + ";" + (ThreeStarPass <= 0 ? 0 : ThreeStarPass) + ";" + (PerfectStarPass <= 0 ? 0 : PerfectStarPass);
         }
     }
     public class JigsawDataCollect
@@ -572,7 +571,7 @@ public class GameArchives
         if (isOpenJigsaw)
         {
             JigaswTemplate _nextTemp = null;
-            int _temp = 0;
+            int _maxIndex = 0;
             // This picks the saved puzzle with the largest JigaswIndex. If every index is 0 or
             // below, _nextTemp stays null and GetNextJigaswTemp throws.
             foreach (string key in Dic_JigsawDataCollect.Keys)
@@ -580,9 +579,9 @@ public class GameArchives
                 JigaswTemplate temps;
                 if (Dic_JigaswTemplate.TryGetValue(key, out temps))
                 {
-                    if (_temp < temps.JigaswIndex)
+                    if (_maxIndex < temps.JigaswIndex)
                     {
-                        _temp = temps.JigaswIndex;
+                        _maxIndex = temps.JigaswIndex;
                         _nextTemp = temps;
                     }
                 }
@@ -790,14 +789,14 @@ public class GameArchives
     /// <returns></returns>
     public static int GetAllCrownCount()
     {
-        int _starCount = 0;
+        int _crownCount = 0;
         foreach (Dictionary<string, MapDataCollect> temps in Dic_MapDataCollect.Values)
         {
             foreach (MapDataCollect temp in temps.Values)
             {
                 if (temp.Garde == 4)
                 {
-                    _starCount += 1;
+                    _crownCount += 1;
                 }
             }
         }
@@ -809,10 +808,10 @@ public class GameArchives
             // Dic_JigsawDataCollect must also be in Dic_JigaswTemplate, or the indexer throws.
             if (temps.Plan == temp.ModuleMapCount)
             {
-                _starCount += 1;
+                _crownCount += 1;
             }
         }
-        return _starCount;
+        return _crownCount;
     }
 
     public static bool GetReceiveAwardTips(MapTemplate temp)
@@ -932,7 +931,7 @@ public class GameArchives
     /// <returns></returns>
     public static string GetAllGroupMaxPassLevel()
     {
-        string _sequence = string.Empty;
+        string _passLevels = string.Empty;
         int _index = 0;
 
         foreach (string key in Dic_GroupMaxPassLevel.Keys)
@@ -942,15 +941,15 @@ public class GameArchives
             // example, 12, 30 and 7 give "12;30;7".
             if (_index == Dic_GroupMaxPassLevel.Count)
             {
-                _sequence += Dic_GroupMaxPassLevel[key];
+                _passLevels += Dic_GroupMaxPassLevel[key];
             }
             else
             {
-                _sequence += Dic_GroupMaxPassLevel[key];
-                _sequence += ";";
+                _passLevels += Dic_GroupMaxPassLevel[key];
+                _passLevels += ";";
             }
         }
-        return _sequence;
+        return _passLevels;
     }
 
     /// <summary>
@@ -1036,35 +1035,35 @@ public class GameArchives
 
     public static int GetPassLevelCount()
     {
-        int _temp = 0;
+        int _passCount = 0;
         foreach (Dictionary<string, MapDataCollect> temps in Dic_MapDataCollect.Values)
         {
             foreach (MapDataCollect temp in temps.Values)
             {
                 if (temp.Garde > 0)
                 {
-                    _temp += 1;
+                    _passCount += 1;
                 }
             }
         }
-        return _temp;
+        return _passCount;
     }
 
     public static int GetPassLevelCount(int _sequence)
     {
-        int _temp = 0;
+        int _passCount = 0;
         if (Dic_MapDataCollect.ContainsKey(_sequence))
         {
             foreach (MapDataCollect temp in Dic_MapDataCollect[_sequence].Values)
             {
                 if (temp.Garde > 0)
                 {
-                    _temp += 1;
+                    _passCount += 1;
                 }
             }
         }
 
-        return _temp;
+        return _passCount;
     }
 
     private static List<string> mLis_OldTempKey = new List<string>();
@@ -1127,15 +1126,15 @@ public class GameArchives
     /// <returns></returns>
     public static int GetJigsawPassLevelCount()
     {
-        int _temp = 0;
+        int _passCount = 0;
         foreach (JigsawDataCollect temps in Dic_JigsawDataCollect.Values)
         {
             if (temps.Pass > 0)
             {
-                _temp += 1;
+                _passCount += 1;
             }
         }
-        return _temp;
+        return _passCount;
     }
 
     /// <summary>
@@ -1224,16 +1223,16 @@ public class GameArchives
     /// <returns></returns>
     public static int GetJigsawNowLevelKey()
     {
-        int num = -1;
+        int _key = -1;
         foreach (string key in Dic_JigsawDataCollect.Keys)
         {
             int temp = int.Parse(key);
-            if (temp > num)
+            if (temp > _key)
             {
-                num = temp;
+                _key = temp;
             }
         }
-        return num;
+        return _key;
     }
 
     #endregion
