@@ -3,8 +3,6 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using QSerializable = System.SerializableAttribute;
-using QPunAttribute = System.Diagnostics.ConditionalAttribute;
 using DG.Tweening;
 
 public class JigaswTemplate

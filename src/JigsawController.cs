@@ -23,7 +23,7 @@ public class JigsawController : EffectWidget {
     /// </summary>
     private bool isFirstOver = true;
     private bool IsContinue;
-    private DateTime mEnterBackgroundTime = DateTime.Now;
+    private DateTime mStartTime = DateTime.Now;
 
     private List<JigaswModelueTemplate> mLis_JigaswModelueTemplate = new List<JigaswModelueTemplate>();
     private List<Image> mLis_Level = new List<Image>();
@@ -133,14 +133,14 @@ public class JigsawController : EffectWidget {
         {
             panel.IsShowTipsLine = isTips;
             panel.mJigsawOutGame = OnJigsawOutGame;
-            panel.mJigsawEndCallback = JigsawModelubEnd;
+            panel.mJigsawEndCallback = JigsawModelueEnd;
             panel.mJigaswModelueTemplate = mLis_JigaswModelueTemplate[mMapIndex];
 
             MT.Track("stepStart", mJigaswTemplate.key + ";" + (mLis_JigaswModelueTemplate[mMapIndex]).MapIndex, isTips ? 1 : 0);
         });
     }
 
-    private void JigsawModelubEnd(int gard, RectTransform jigsawIcon, bool isTips)
+    private void JigsawModelueEnd(int gard, RectTransform jigsawIcon, bool isTips)
     {
         MT.Track("stepEnd", mJigaswTemplate.key + ";" + (mLis_JigaswModelueTemplate[mMapIndex]).MapIndex, gard > 0 ? 1 : 0);
 
@@ -261,7 +261,6 @@ public class JigsawController : EffectWidget {
 
         // MapRect is "x,y,size". The piece moves to (x,y) and becomes size × size.
         string[] rect = mLis_JigaswModelueTemplate[mMapIndex].MapRect.Split(',');
-        Vector3 pos = new Vector3(float.Parse(rect[0], CultureInfo.InvariantCulture), float.Parse(rect[1], CultureInfo.InvariantCulture));
 
         // The piece is moved under the jigsaw parent before tweening, so DOLocalMove targets the
         // parent's local space.
@@ -345,7 +344,7 @@ public class JigsawController : EffectWidget {
 
             // Counts as complete only when every piece was won; the time is measured from when
             // this controller was created.
-            MT.Track("jigsawEnd", mJigaswTemplate.key, mJigaswTemplate.ModuleMapCount == mAllGarde ? 1 : 0, IsContinue ? 1 : 0, (DateTime.Now - mEnterBackgroundTime).TotalSeconds);
+            MT.Track("jigsawEnd", mJigaswTemplate.key, mJigaswTemplate.ModuleMapCount == mAllGarde ? 1 : 0, IsContinue ? 1 : 0, (DateTime.Now - mStartTime).TotalSeconds);
         });
     }
 
@@ -381,7 +380,7 @@ public class JigsawController : EffectWidget {
 
         MT.Track("stepEnd", mJigaswTemplate.key + ";" + (mLis_JigaswModelueTemplate[mMapIndex]).MapIndex, 2);
         // Leaving with no pieces won is reported as 2, and any other exit as 0.
-        MT.Track("jigsawEnd", mJigaswTemplate.key, mAllGarde == 0 ? 2 : 0, IsContinue ? 1 : 0, (DateTime.Now - mEnterBackgroundTime).TotalSeconds);
+        MT.Track("jigsawEnd", mJigaswTemplate.key, mAllGarde == 0 ? 2 : 0, IsContinue ? 1 : 0, (DateTime.Now - mStartTime).TotalSeconds);
 
         //创建拼图列表界面
         PanelManager.Create<JigaswListPanel>("JigaswListPanel", GameObject.Find("Canvas"), panel =>

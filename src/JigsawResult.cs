@@ -68,8 +68,8 @@ public class JigsawResult : EffectWidget
     {
         mCrossPos = WJUtils.FindComponent<RectTransform>(gameObject, "CrossPos");
         
-        Text mus_level = WJUtils.FindComponent<Text>(gameObject, "MapName");
-        mus_level.text = Common.GetString("@1071") + mJigaswTemplate.JigaswIndex;
+        Text mapName = WJUtils.FindComponent<Text>(gameObject, "MapName");
+        mapName.text = Common.GetString("@1071") + mJigaswTemplate.JigaswIndex;
 
         // A win means every piece was earned; a count below ModuleMapCount shows the question
         // mark, the low sprite and no next or finish button.
@@ -82,47 +82,47 @@ public class JigsawResult : EffectWidget
         RectTransform proto_modelSub = WJUtils.FindComponent<RectTransform>(gameObject, "modelub");
 
         RectTransform tranMapIconTop = WJUtils.FindComponent<RectTransform>(gameObject, "MapIcon");
-        RectTransform tranModuelSubet = WJUtils.FindComponent<RectTransform>(gameObject, "group_modelub");
+        RectTransform slotGroup = WJUtils.FindComponent<RectTransform>(gameObject, "group_modelub");
 
         // Keys are comma separated and each one makes a slot in the piece strip; the first
         // mAllGarde keys count as earned and also get an icon placed on the picture.
         String[] groupKeys = mJigaswTemplate.ModuleMapKey.Split(',');
         for (int i = 0; i < groupKeys.Length; i++)
         {
-            JigaswModelueTemplate mTem = JigaswModelueTemplate.Tem(groupKeys[i]);
+            JigaswModelueTemplate jigsawTem = JigaswModelueTemplate.Tem(groupKeys[i]);
             if (i < mAllGarde)
             {
                 // The earned piece is parented under the child of MapIcon named after its Tier, so
                 // every tier needs a matching child.
-                RectTransform tranNomber = WJUtils.FindComponent<RectTransform>(tranMapIconTop.gameObject,
-                    mTem.Tier.ToString());
-                RawImage rawJigaw = UnityEngine.Object.Instantiate(proto_Icon, tranNomber.transform);
-                rawJigaw.gameObject.SetActive(true);
-                rawJigaw.name = mTem.key;
-                rawJigaw.texture = Common_Locality.GetJigaswTexture(mTem.WinTexture);
+                RectTransform tierParent = WJUtils.FindComponent<RectTransform>(tranMapIconTop.gameObject,
+                    jigsawTem.Tier.ToString());
+                RawImage pieceIcon = UnityEngine.Object.Instantiate(proto_Icon, tierParent.transform);
+                pieceIcon.gameObject.SetActive(true);
+                pieceIcon.name = jigsawTem.key;
+                pieceIcon.texture = Common_Locality.GetJigaswTexture(jigsawTem.WinTexture);
                 
-                RectTransform tranJIgaw = rawJigaw.GetComponent<RectTransform>();
+                RectTransform pieceRect = pieceIcon.GetComponent<RectTransform>();
                 // MapRect is "x,y,size". The third value is used for both width and height, so
                 // "120,-40,80" puts an 80 by 80 square at (120,-40).
-                string[] str = mTem.MapRect.Split(',');
-                tranJIgaw.anchoredPosition = new Vector2(float.Parse(str[0], CultureInfo.InvariantCulture),float.Parse(str[1], CultureInfo.InvariantCulture));
-                tranJIgaw.sizeDelta = new Vector2(float.Parse(str[2], CultureInfo.InvariantCulture),float.Parse(str[2], CultureInfo.InvariantCulture));
+                string[] str = jigsawTem.MapRect.Split(',');
+                pieceRect.anchoredPosition = new Vector2(float.Parse(str[0], CultureInfo.InvariantCulture),float.Parse(str[1], CultureInfo.InvariantCulture));
+                pieceRect.sizeDelta = new Vector2(float.Parse(str[2], CultureInfo.InvariantCulture),float.Parse(str[2], CultureInfo.InvariantCulture));
             }
 
 
-            RectTransform tran = UnityEngine.Object.Instantiate(proto_modelSub, tranModuelSubet.transform);
+            RectTransform tran = UnityEngine.Object.Instantiate(proto_modelSub, slotGroup.transform);
             tran.gameObject.SetActive(true);
             tran.name = i.ToString();
-            RawImage rImgaeSubet = WJUtils.FindComponent<RawImage>(tran.gameObject, "icon");
-            Image imgaeSubet = WJUtils.FindComponent<Image>(tran.gameObject, "question");
+            RawImage slotIcon = WJUtils.FindComponent<RawImage>(tran.gameObject, "icon");
+            Image slotQuestion = WJUtils.FindComponent<Image>(tran.gameObject, "question");
 
             if (i < mAllGarde)
             {
-                rImgaeSubet.texture = Common_Locality.GetJigaswTexture(mTem.WinTexture);
+                slotIcon.texture = Common_Locality.GetJigaswTexture(jigsawTem.WinTexture);
             }
 
-            rImgaeSubet.gameObject.SetActive(i < mAllGarde);
-            imgaeSubet.gameObject.SetActive(i >= mAllGarde);
+            slotIcon.gameObject.SetActive(i < mAllGarde);
+            slotQuestion.gameObject.SetActive(i >= mAllGarde);
         }
 
 
@@ -246,7 +246,7 @@ public class JigsawResult : EffectWidget
         HideCrossPromo();
 
         //坐标转移
-        var tmp = mCarPanel.anchoredPosition.y;
+        float holdY = mCarPanel.anchoredPosition.y;
 
         mCarPanel.anchoredPosition = Vector2.zero;
         mBtnPanel.gameObject.SetActive(false);
@@ -281,7 +281,7 @@ public class JigsawResult : EffectWidget
         // The cross promotion was hidden for the capture and is shown again here.
         ShowCommonType();
 
-        mCarPanel.anchoredPosition = new Vector2(0, tmp);
+        mCarPanel.anchoredPosition = new Vector2(0, holdY);
         mBtnPanel.gameObject.SetActive(true);
         mBtn_Shera.gameObject.SetActive(true);
 
@@ -317,18 +317,18 @@ public class JigsawResult : EffectWidget
     {
         Common.slastShowChartBoostLocation = 4;
 
-        float screenx = mCrossPos.sizeDelta.x / mCanvasScaler.rect.width * Screen.width;
-        float screeny = mCrossPos.sizeDelta.y / mCanvasScaler.rect.height * Screen.height;
+        float promoWidth = mCrossPos.sizeDelta.x / mCanvasScaler.rect.width * Screen.width;
+        float promoHeight = mCrossPos.sizeDelta.y / mCanvasScaler.rect.height * Screen.height;
 
         float screenCenterX = (mCrossPos.anchoredPosition.x + mCanvasScaler.rect.width * 0.5f) / mCanvasScaler.rect.width;
         // The center Y uses the absolute anchored y, so CrossPos at y = -300 on a 1920 high canvas
         // gives (960 - 300) / 1920 ≈ 0.34.
         float screenCenterY = (mCanvasScaler.rect.height * 0.5f - Mathf.Abs(mCrossPos.anchoredPosition.y)) / mCanvasScaler.rect.height;
 
-        screenx *= 0.95f;
-        screeny *= 0.95f;
+        promoWidth *= 0.95f;
+        promoHeight *= 0.95f;
 
-        if (ShowCrossPromoView(screenCenterX, screenCenterY, screenx, screeny, 0))
+        if (ShowCrossPromoView(screenCenterX, screenCenterY, promoWidth, promoHeight, 0))
         {
             // The button group target shifts right only when the promo is shown; the tracked value
             // is 0 when shown and 1 when not.
