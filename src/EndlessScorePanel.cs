@@ -106,11 +106,11 @@ public class EndlessScorePanel : EffectWidget
             if (sEndlessScore > GameArchives.EndlessHigScore && isplayEffect == false)
             {
                 isplayEffect = true;
-                ParticleSystem confetti = WJUtils.FindComponent<ParticleSystem>(sEndlessScorePanel.gameObject, "confettiLeft");
-                ParticleSystem confetti1 = WJUtils.FindComponent<ParticleSystem>(sEndlessScorePanel.gameObject, "confettiRight");
+                ParticleSystem confettiLeft = WJUtils.FindComponent<ParticleSystem>(sEndlessScorePanel.gameObject, "confettiLeft");
+                ParticleSystem confettiRight = WJUtils.FindComponent<ParticleSystem>(sEndlessScorePanel.gameObject, "confettiRight");
 
-                confetti.Play();
-                confetti1.Play();
+                confettiLeft.Play();
+                confettiRight.Play();
 
                 GameObject hitscore = WJUtils.FindGameObjectByNameInAllChildren(sEndlessScorePanel.gameObject, "hitscore");
                 hitscore.SetActive(true);

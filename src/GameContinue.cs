@@ -79,8 +79,8 @@ public class GameContinue : EffectWidget
         // before it runs.
         PanelManager.Create<GameResultE>("GameResultE", GameObject.Find("Canvas"), (render) =>
         {
-            render.sUltimatelyScore = EndlessScorePanel.EndlessScore;
-            render.sUltimatelyPassLevel = EndlessScorePanel.UltimatelyPassLevel;
+            render.mUltimatelyScore = EndlessScorePanel.EndlessScore;
+            render.mUltimatelyPassLevel = EndlessScorePanel.UltimatelyPassLevel;
             EndlessScorePanel.OverEndlessGame(true);
             render.mMapTemplate = mMapTemplate;
         }, PanelManager.CloseType.MoveIn, 0.3f);

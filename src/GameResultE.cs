@@ -5,8 +5,8 @@ using System.IO;
 public class GameResultE : EffectWidget
 {
     public MapTemplate mMapTemplate;
-    public int sUltimatelyScore;
-    public int sUltimatelyPassLevel;
+    public int mUltimatelyScore;
+    public int mUltimatelyPassLevel;
 
     private Button mRestoreBtn;
 
@@ -18,9 +18,9 @@ public class GameResultE : EffectWidget
 
     protected override void SuperOnStart()
     {
-        Common.SetString(gameObject, "score", "@1034", sUltimatelyScore);
+        Common.SetString(gameObject, "score", "@1034", mUltimatelyScore);
         Common.SetString(gameObject, "highscore", "@1033", GameArchives.EndlessHigScore);
-        if (sUltimatelyScore > GameArchives.EndlessHigScore)
+        if (mUltimatelyScore > GameArchives.EndlessHigScore)
         {
             Common.SetString(gameObject, "highscore", "@1043");
         }
@@ -28,7 +28,7 @@ public class GameResultE : EffectWidget
         {
             Common.SetString(gameObject, "highscore", "@1033", GameArchives.EndlessHigScore);
         }
-        if (sUltimatelyScore > 2000)
+        if (mUltimatelyScore > 2000)
         {
             if (PlayerPrefs.GetInt("2000 score reached", 0) == 0)
             {
@@ -36,7 +36,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("2000 score reached");
             }
         }
-        else if (sUltimatelyScore > 1000)
+        else if (mUltimatelyScore > 1000)
         {
             if (PlayerPrefs.GetInt("1000 score reached", 0) == 0)
             {
@@ -44,7 +44,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("1000 score reached");
             }
         }
-        else if (sUltimatelyScore > 500)
+        else if (mUltimatelyScore > 500)
         {
             if (PlayerPrefs.GetInt("500 score reached", 0) == 0)
             {
@@ -52,7 +52,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("500 score reached");
             }
         }
-        else if (sUltimatelyScore > 300)
+        else if (mUltimatelyScore > 300)
         {
             if (PlayerPrefs.GetInt("300 score reached", 0) == 0)
             {
@@ -60,7 +60,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("300 score reached");
             }
         }
-        else if (sUltimatelyScore > 200)
+        else if (mUltimatelyScore > 200)
         {
             if (PlayerPrefs.GetInt("200 score reached", 0) == 0)
             {
@@ -68,7 +68,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("200 score reached");
             }
         }
-        else if (sUltimatelyScore > 100)
+        else if (mUltimatelyScore > 100)
         {
             if (PlayerPrefs.GetInt("100 score reached", 0) == 0)
             {
@@ -76,7 +76,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("100 score reached");
             }
         }
-        else if (sUltimatelyScore > 50)
+        else if (mUltimatelyScore > 50)
         {
             if (PlayerPrefs.GetInt("50 score reached", 0) == 0)
             {
@@ -84,7 +84,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("50 score reached");
             }
         }
-        else if (sUltimatelyScore > 30)
+        else if (mUltimatelyScore > 30)
         {
             if (PlayerPrefs.GetInt("30 score reached", 0) == 0)
             {
@@ -92,7 +92,7 @@ public class GameResultE : EffectWidget
                 MT.LogCustomEvent("30 score reached");
             }
         }
-        else if (sUltimatelyScore > 10)
+        else if (mUltimatelyScore > 10)
         {
             if (PlayerPrefs.GetInt("10 score reached", 0) == 0)
             {
@@ -189,7 +189,7 @@ public class GameResultE : EffectWidget
 
     private void OnClickShare()
     {
-        RectTransform back_pos = GameObject.Find("Canvas").GetComponent<RectTransform>();
+        RectTransform canvas = GameObject.Find("Canvas").GetComponent<RectTransform>();
         RectTransform buttons = WJUtils.FindComponent<RectTransform>(gameObject, "Buttons");
         buttons.gameObject.SetActive(false);
         string snapshotPath = Application.persistentDataPath + "/_lastSnapShoot.png";
@@ -197,7 +197,7 @@ public class GameResultE : EffectWidget
         {
             File.Delete(snapshotPath);
         }
-        Texture2D screenImage = Common.Snapshoot(Camera.main, (int)back_pos.sizeDelta.x, (int)back_pos.sizeDelta.y);
+        Texture2D screenImage = Common.Snapshoot(Camera.main, (int)canvas.sizeDelta.x, (int)canvas.sizeDelta.y);
         File.WriteAllBytes(snapshotPath, screenImage.EncodeToPNG());
         Destroy(screenImage);
         NCUtils.ShareMore(StringsTemplate.Tem("@1018").text, "http://share.example/app", snapshotPath);
@@ -290,7 +290,7 @@ public class GameResultE : EffectWidget
     {
         WJUtils.onInterstitialStop -= PlayEffect;
         CancelInvoke("NoChartBoost");
-        if (sUltimatelyScore > GameArchives.EndlessHigScore)
+        if (mUltimatelyScore > GameArchives.EndlessHigScore)
         {
             Common.PlaySoundEffect("SFX:applause");
             Common.PlaySoundEffect("SFX:firework");

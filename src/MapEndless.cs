@@ -32,8 +32,8 @@ public class MapEndless : MapBuilder
             // 与 GameContinue.ToGameResultE 相同：先记下最终分数和关卡，再结束无尽
             PanelManager.Create<GameResultE>("GameResultE", GameObject.Find("Canvas"), (render) =>
             {
-                render.sUltimatelyScore = EndlessScorePanel.EndlessScore;
-                render.sUltimatelyPassLevel = EndlessScorePanel.UltimatelyPassLevel;
+                render.mUltimatelyScore = EndlessScorePanel.EndlessScore;
+                render.mUltimatelyPassLevel = EndlessScorePanel.UltimatelyPassLevel;
                 EndlessScorePanel.OverEndlessGame(true);
                 render.mMapTemplate = mMapTemplate;
             }, PanelManager.CloseType.MoveIn, 0.3f);
