@@ -36,7 +36,7 @@ public class JigsawOver : EffectWidget
     {
         PlayEffect();
 
-        RawImage iImg_MapIcon = WJUtils.FindComponent<RawImage>(gameObject, "MapIcon");
+        RawImage proto_Icon = WJUtils.FindComponent<RawImage>(gameObject, "MapIcon");
         RectTransform content = WJUtils.FindComponent<RectTransform>(gameObject, "Btn_Continue");
         string[] map = mJigaswTemplate.ModuleMapKey.Split(',');
         for (int i = 0; i < map.Length; i++)
@@ -46,7 +46,7 @@ public class JigsawOver : EffectWidget
             if (mAllGarde > i)
             {
                 JigaswModelueTemplate jigsawTem = JigaswModelueTemplate.Tem(map[i]);
-                RawImage img = Instantiate(iImg_MapIcon, content.transform);
+                RawImage img = Instantiate(proto_Icon, content.transform);
                 img.gameObject.SetActive(true);
                 // A key with no template gives null here and would throw.
                 img.name = jigsawTem.key;

@@ -637,13 +637,13 @@ public class MapBuilder : EffectWidget
         // The slider tween lasts as long as the summed rotation tweens, at 300 degrees per second,
         // so the stars pop up in step with the end-of-draw animation. Segments flagged NeedPlayNow
         // rotate alongside the one before them and add no time, except segment 0.
-        float SetAngle = 0;
+        float tweenDuration = 0;
         for (int i = 0; i < mLis_LineData.Count; i++)
         {
             if (mLis_LineData[i].ImgLine.sizeDelta.x > 0)
             {
                 if (!mLis_LineData[i].NeedPlayNow || i == 0)
-                        SetAngle += Mathf.Abs(mLis_LineData[i].DrawLinePoint.localEulerAngles.z - mLis_LineData[i].RotAngle) / 300;
+                        tweenDuration += Mathf.Abs(mLis_LineData[i].DrawLinePoint.localEulerAngles.z - mLis_LineData[i].RotAngle) / 300;
             }
         }
 
@@ -680,7 +680,7 @@ public class MapBuilder : EffectWidget
                 star_count++;
             }
         }
-        , DarwLength/ AllLenght > slider.MaxValue ? slider.MaxValue : DarwLength / AllLenght, SetAngle).SetEase(Ease.Linear).SetId(slider)
+        , DarwLength/ AllLenght > slider.MaxValue ? slider.MaxValue : DarwLength / AllLenght, tweenDuration).SetEase(Ease.Linear).SetId(slider)
         .OnComplete(()=> {
             Debug.LogError(star_count);
             if (DarwLength / AllLenght <= (AllLenght + 5) / AllLenght)
